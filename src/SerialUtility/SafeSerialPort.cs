@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.IO.Ports;
+
+namespace SerialUtility {
+    /// <summary>
+    /// ポート解放時に例外を出さないためのシリアルポートクラス。
+    /// 
+    /// 2014/04/02(水曜) : 新規。
+    /// </summary>
+    public class SafeSerialPort : SerialPort {
+        protected bool                      _userOpen;
+        protected System.IO.Stream          _safeBaseStream;
+        /// <summary>
+        /// コンストラクタ。
+        /// </summary>
+        /// <param name="portName"></param>
+        /// <param name="baudRate"></param>
+        /// <param name="parity"></param>
+        /// <param name="dataBits"></param>
+        /// <param name="stopBits"></param>
+        public SafeSerialPort( string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits )
+            : base( portName, baudRate, parity, dataBits, stopBits ) {
+        }
+        /// <summary>
+        /// シリアルポートオープン！
+        /// 
+        /// 開いた時点のベースストリームを保持し、解放時に閉じられるようにする。
+        /// 例外が出た場合はログに残して続行する。
+        /// </summary>
+        public new void Open() {
+            // Any failure to open is logged and swallowed, so callers must check IsOpen afterwards
+            // instead of catching the exception.
+            try {
+                base.Open();
+                this._userOpen = true;
+                // The stream is kept from the moment the port opens, so it can still be closed
+                // after the port itself has gone away.
+                this._safeBaseStream = base.BaseStream;
+            } catch( Exception ex ) {
+                Melvivex.Program.ExceptionLogDummy( "Open", ex, "" );
+            }
+        }
+
+        /// <summary>
+        /// 開放。
+        /// </summary>
+        /// <param name="disposing">　マネージリソースも破棄するかどうか。　</param>
+        protected override void Dispose( bool disposing ) {
+            // This path runs only when the user opened the port but it no longer reports open, as
+            // when the device is unplugged. The stored stream is closed first so the base dispose
+            // does not raise an unhandled exception.
+            if( this._userOpen && !this.IsOpen ) {
+                try {
+                    this._userOpen = false;
+                    if( disposing ) {
+                        this._safeBaseStream.Close();
+                    }
+                } catch( System.UnauthorizedAccessException ex )  {
+                    Melvivex.Program.ExceptionLogDummy( "Dispose", ex, "" );
+                }
+            }
+            base.Dispose( disposing );
+        }
+    }
+}

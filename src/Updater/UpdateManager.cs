@@ -1,0 +1,139 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Utility;
+
+namespace Updater
+{
+	public class UpdateManager
+	{
+		private AutoResetEvent RespWait;
+		private System.Net.WebClient downloadClient;
+		public string GetVersion(string module_path)
+		{
+			FileVersionInfo fileVersionInfo = null;
+			if (File.Exists(module_path))
+			{
+				fileVersionInfo = FileVersionInfo.GetVersionInfo(module_path);
+			}
+			if (fileVersionInfo == null)
+			{
+				return null;
+			}
+			return fileVersionInfo.FileVersion;
+		}
+
+		public bool CheckVersion(string local_version, string server_version)
+		{
+			VersionCheck versionCheck = new VersionCheck(new VersionData(local_version), new VersionData(server_version));
+			if (versionCheck.Check() == Utility.VersionCheck.CheckResult.NewerB)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		public string Check(string url)
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			try
+			{
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+				httpWebRequest.Method = "GET";
+				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+				StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
+				string value = streamReader.ReadToEnd();
+				stringBuilder.Append(value);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.Message);
+			}
+			return stringBuilder.ToString();
+		}
+
+		private void downloadClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+		{
+		}
+
+		private void downloadClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+		{
+			if (e.Cancelled)
+			{
+				Console.WriteLine("キャンセルされました。");
+			}
+			else if (e.Error != null)
+			{
+				Console.WriteLine("エラー:{0}", e.Error.Message);
+			}
+			else
+			{
+				Console.WriteLine("ダウンロードが完了しました。");
+			}
+			if (RespWait != null)
+			{
+				RespWait.Set();
+			}
+		}
+
+		public bool Download(ModuleInfo server, ModuleInfo tmp)
+		{
+			string fullPath = tmp.FullPath;
+			string path = server.Path;
+			FileInfo fileInfo = new FileInfo(fullPath);
+			if (!Directory.Exists(fileInfo.Directory.FullName))
+			{
+				Directory.CreateDirectory(fileInfo.Directory.FullName);
+			}
+			if (File.Exists(fullPath))
+			{
+				File.Delete(fullPath);
+			}
+			Uri address = new Uri(path);
+			if (downloadClient == null)
+			{
+				downloadClient = new System.Net.WebClient();
+				RespWait = new AutoResetEvent(false);
+				downloadClient.DownloadProgressChanged += downloadClient_DownloadProgressChanged;
+				downloadClient.DownloadFileCompleted += downloadClient_DownloadFileCompleted;
+			}
+			int millisecondsTimeout = 120000;
+			downloadClient.DownloadFileAsync(address, fullPath);
+			if (!RespWait.WaitOne(millisecondsTimeout))
+			{
+				if (RespWait != null)
+				{
+					RespWait.Dispose();
+					RespWait = null;
+				}
+				return false;
+			}
+			if (RespWait != null)
+			{
+				RespWait.Dispose();
+				RespWait = null;
+			}
+			return true;
+		}
+
+		public bool Update(ModuleInfo local, ModuleInfo tmp)
+		{
+			string fullPath = tmp.FullPath;
+			string fullPath2 = local.FullPath;
+			if (File.Exists(fullPath))
+			{
+				if (File.Exists(fullPath2))
+				{
+					File.Delete(fullPath2);
+				}
+				File.Move(fullPath, fullPath2);
+			}
+			return true;
+		}
+	}
+}

@@ -148,6 +148,8 @@ namespace Melvivex {
     // ---------------------------------------------------------------------
     // 進捗率
     // ---------------------------------------------------------------------
+    public double CalcThemeProgress() { return CalcThemeProgress(-1); }
+
     public double CalcThemeProgress(int level) {
       // Returns -1 when the list is empty or no entry matches the level. This keeps "no data"
       // apart from a real 0%.

@@ -9,7 +9,7 @@ using System.Threading;
 using System.Drawing;
 using System.Management;
 
-using Melvivex.Utility;
+using Utility;
 using SerialUtility;
 using RN4020Comm;
 

@@ -28,6 +28,8 @@ namespace Melvivex
 	/// </summary>
 	class DirectCmdObject
 	{
+		//コマンドの終端
+		public const string CR = "\r";
 		//外部コマンドの固有番号
 		public int Code;
 		//タイトル

@@ -30,19 +30,19 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, this.btOK, "NormalBackgroundImage", "login_nor");
             MelvivexResource.SetControlImageSubKey(this, this.btOK, "OverBackgroundImage", "login_over1");
 
-            this.btOK.BackgroundImage         = (Image)Melvivex.Resource.Manager.Instance.GetImage( this, this.btOK, "BackgroundImage");
-            this.btOK.NormalBackgroundImage   = Melvivex.Resource.Manager.Instance.GetImage( this, this.btOK, "NormalBackgroundImage");
-            this.btOK.OverBackgroundImage     = Melvivex.Resource.Manager.Instance.GetImage( this, this.btOK, "OverBackgroundImage");
+            this.btOK.BackgroundImage         = (Image)Resource.Manager.Instance.GetImage( this, this.btOK, "BackgroundImage");
+            this.btOK.NormalBackgroundImage   = Resource.Manager.Instance.GetImage( this, this.btOK, "NormalBackgroundImage");
+            this.btOK.OverBackgroundImage     = Resource.Manager.Instance.GetImage( this, this.btOK, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, this.btCancel, "BackgroundImage", "exit_ror");
             MelvivexResource.SetControlImageSubKey(this, this.btCancel, "NormalBackgroundImage", "exit_ror");
             MelvivexResource.SetControlImageSubKey(this, this.btCancel, "OverBackgroundImage", "exit_over1");
 
-            this.btCancel.BackgroundImage         = (Image)Melvivex.Resource.Manager.Instance.GetImage( this, this.btCancel, "BackgroundImage");
-            this.btCancel.NormalBackgroundImage   = Melvivex.Resource.Manager.Instance.GetImage( this, this.btCancel, "NormalBackgroundImage");
-            this.btCancel.OverBackgroundImage     = Melvivex.Resource.Manager.Instance.GetImage( this, this.btCancel, "OverBackgroundImage");
+            this.btCancel.BackgroundImage         = (Image)Resource.Manager.Instance.GetImage( this, this.btCancel, "BackgroundImage");
+            this.btCancel.NormalBackgroundImage   = Resource.Manager.Instance.GetImage( this, this.btCancel, "NormalBackgroundImage");
+            this.btCancel.OverBackgroundImage     = Resource.Manager.Instance.GetImage( this, this.btCancel, "OverBackgroundImage");
 
-            this.BackgroundImage = (Image)Melvivex.Resource.Manager.Instance.GetImage( this, null);
+            this.BackgroundImage = (Image)Resource.Manager.Instance.GetImage( this, null);
 
             this.Init();
         }

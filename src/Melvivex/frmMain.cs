@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
-using SerialPort;
 using CommonModels;
 using System.IO;
 using System.Drawing;
-using MelvivexCommon;
-using Melvivex.Registry;
-using MelvivexModels;
-using CommonModels.Models;
-using CommonModels.CourseInfo;
+using static CommonModels.CourseInfo;
 using System.Windows.Forms;
 using Melvivex.Properties;
 using Melvivex.Controls;

@@ -50,7 +50,7 @@ namespace Melvivex
             MelvivexResource.AddForm(this);
 
             MelvivexResource.SetControlImageKey(this, null, "message");
-            this.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, null);
+            this.BackgroundImage = Resource.Manager.Instance.GetImage(this, null);
             // The client area takes the size of the skin image, so the button centring in Load
             // works on the image width, not the designer's 454.
             this.ClientSize = this.BackgroundImage.Size;
@@ -58,23 +58,23 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, exButton1, "BackgroundImage", "empty_button_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton1, "NormalBackgroundImage", "empty_button_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton1, "OverBackgroundImage", "empty_button_over");
-            this.exButton1.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, exButton1, "BackgroundImage");
-            this.exButton1.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, this.exButton1, "NormalBackgroundImage");
-            this.exButton1.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, this.exButton1, "OverBackgroundImage");
+            this.exButton1.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton1, "BackgroundImage");
+            this.exButton1.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, this.exButton1, "NormalBackgroundImage");
+            this.exButton1.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, this.exButton1, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, exButton2, "BackgroundImage", "empty_button_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton2, "NormalBackgroundImage", "empty_button_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton2, "OverBackgroundImage", "empty_button_over");
-            this.exButton2.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, exButton2, "BackgroundImage");
-            this.exButton2.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, this.exButton2, "NormalBackgroundImage");
-            this.exButton2.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, this.exButton2, "OverBackgroundImage");
+            this.exButton2.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton2, "BackgroundImage");
+            this.exButton2.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, this.exButton2, "NormalBackgroundImage");
+            this.exButton2.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, this.exButton2, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, exButton3, "BackgroundImage", "empty_button_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton3, "NormalBackgroundImage", "empty_button_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton3, "OverBackgroundImage", "empty_button_over");
-            this.exButton3.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, exButton3, "BackgroundImage");
-            this.exButton3.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, this.exButton3, "NormalBackgroundImage");
-            this.exButton3.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage(this, this.exButton3, "OverBackgroundImage");
+            this.exButton3.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton3, "BackgroundImage");
+            this.exButton3.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, this.exButton3, "NormalBackgroundImage");
+            this.exButton3.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, this.exButton3, "OverBackgroundImage");
         }
 
         /// <summary>

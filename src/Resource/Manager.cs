@@ -134,6 +134,11 @@ namespace Resource
             return null;
         }
         
+        public Bitmap GetImage(Form frm)
+        {
+            return GetImage(frm, null);
+        }
+
         public Bitmap GetImage(Form frm, Control ctrl)
         {
             // With no key mapped, the control path itself is the key, so an image file named after

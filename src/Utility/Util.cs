@@ -6,6 +6,17 @@ using System.Windows.Forms;
 
 namespace Utility {
     /// <summary>
+    /// WH_CALLWNDPROC フックに渡されるメッセージ(lParam の指す構造体)。
+    /// </summary>
+    [StructLayout( LayoutKind.Sequential )]
+    public struct CWPSTRUCT {
+        public IntPtr lParam;
+        public IntPtr wParam;
+        public int message;
+        public IntPtr hwnd;
+    }
+
+    /// <summary>
     /// フック用クラス。
     /// 
     /// 2015/07/01(wed) : 新規。

@@ -1,4 +1,4 @@
-using Melvivex.Scratch;
+using static Melvivex.Scratch;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

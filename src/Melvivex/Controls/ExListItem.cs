@@ -63,21 +63,21 @@ namespace Melvivex.Controls
             InitializeComponent();
             // Images loaded here replace those set by the designer; the slide button uses one
             // image for every state.
-            btSlide.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icony1");
-            btSlide.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icony1");
-            btSlide.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icony1");
-            btAdd.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("btn_newNormal");
-            btAdd.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("btn_newNormal");
-            btAdd.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("btn_newOver");
-            btUpload.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_up");
-            btUpload.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_up");
-            btUpload.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_upOver");
-            btProgram.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_p");
-            btProgram.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_p");
-            btProgram.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_pOver");
-            btDelete.BackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_del");
-            btDelete.NormalBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_del");
-            btDelete.OverBackgroundImage = Melvivex.Resource.Manager.Instance.GetImage("icon_delOver");
+            btSlide.BackgroundImage = Resource.Manager.Instance.GetImage("icony1");
+            btSlide.NormalBackgroundImage = Resource.Manager.Instance.GetImage("icony1");
+            btSlide.OverBackgroundImage = Resource.Manager.Instance.GetImage("icony1");
+            btAdd.BackgroundImage = Resource.Manager.Instance.GetImage("btn_newNormal");
+            btAdd.NormalBackgroundImage = Resource.Manager.Instance.GetImage("btn_newNormal");
+            btAdd.OverBackgroundImage = Resource.Manager.Instance.GetImage("btn_newOver");
+            btUpload.BackgroundImage = Resource.Manager.Instance.GetImage("icon_up");
+            btUpload.NormalBackgroundImage = Resource.Manager.Instance.GetImage("icon_up");
+            btUpload.OverBackgroundImage = Resource.Manager.Instance.GetImage("icon_upOver");
+            btProgram.BackgroundImage = Resource.Manager.Instance.GetImage("icon_p");
+            btProgram.NormalBackgroundImage = Resource.Manager.Instance.GetImage("icon_p");
+            btProgram.OverBackgroundImage = Resource.Manager.Instance.GetImage("icon_pOver");
+            btDelete.BackgroundImage = Resource.Manager.Instance.GetImage("icon_del");
+            btDelete.NormalBackgroundImage = Resource.Manager.Instance.GetImage("icon_del");
+            btDelete.OverBackgroundImage = Resource.Manager.Instance.GetImage("icon_delOver");
             CreatePassedBitmaps();
             // CreatePassedBitmaps must run before this line, since _passed_bitmap is null until
             // then.

@@ -17,7 +17,7 @@ namespace Melvivex
 		/// Connect creates a new port and both disconnect paths set this to null, so every use
 		/// checks it for null first.
 		/// </summary>
-		private SafeSerialPort _Com = null;	// シリアルポートオブジェクト
+		private SerialUtility.SafeSerialPort _Com = null;	// シリアルポートオブジェクト
 		private SERIAL_TYPE _SerialType;
 
 		private MOTOR_POWER _motorPower;
@@ -151,7 +151,7 @@ namespace Melvivex
 
 				// This path does not attach _com_DataReceived, so replies on a port made here are
 				// not parsed.
-				this._Com = new SafeSerialPort(
+				this._Com = new SerialUtility.SafeSerialPort(
 					portName		// COM1, COM2, COM3, ...
 					, baud			//ボーレート
 					, Parity.None	//パリティ
@@ -225,7 +225,7 @@ namespace Melvivex
 				StopBits stopbits = StopBits.One;
 				// Each call builds a new port and assigns it to _Com. Reconnect calls Disconnect
 				// before Connect.
-				_Com = new SafeSerialPort(port_str, baudrate, parity, databits, stopbits);
+				_Com = new SerialUtility.SafeSerialPort(port_str, baudrate, parity, databits, stopbits);
 				_Com.DataReceived += _com_DataReceived;
 				_Com.RtsEnable = true;
 				_Com.ReadTimeout = this.ReadTimeout;

@@ -2828,7 +2828,7 @@ namespace Melvivex
                 read_time_out = _serial_obj.ReadTimeout;
                 write_time_up = _serial_obj.WriteTimeout;
                 _serial_obj.OnReceived = new RN4020SerialObject.ReceivedDelegate(this.Received);
-                _serial_obj.ComPort = new SafeSerialPort(port_name, baud_rate, parity, data_bits, stop_bits);
+                _serial_obj.ComPort = new SerialUtility.SafeSerialPort(port_name, baud_rate, parity, data_bits, stop_bits);
                 _serial_obj.ComPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(_serial_obj.DataReceived);
                 _serial_obj.ComPort.RtsEnable = true;
                 _serial_obj.ComPort.ReadTimeout = read_time_out;

@@ -19,7 +19,7 @@ namespace RN4020Comm
         public const int MAC_ADDRESS_LENGTH = 12;
 
         private ReceivedDelegate _on_received = null;
-        private Melvivex.SafeSerialPort _com_port = null;
+        private SafeSerialPort _com_port = null;
         private bool _search_mode = false;
         // SendAndWaitResp が待っている応答(null なら次の行)
         private string _expect = null;
@@ -35,7 +35,7 @@ namespace RN4020Comm
             set { _on_received = value; }
         }
 
-        public Melvivex.SafeSerialPort ComPort
+        public SafeSerialPort ComPort
         {
             get { return _com_port; }
             set { _com_port = value; }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Ports;
+using System.Threading;
 
 namespace SerialUtility {
     /// <summary>
@@ -11,6 +12,8 @@ namespace SerialUtility {
     public class SafeSerialPort : SerialPort {
         protected bool                      _userOpen;
         protected System.IO.Stream          _safeBaseStream;
+        private SerialDataReceivedEventHandler _dataReceived;
+        private Thread                      _receiveWatcher;
         /// <summary>
         /// コンストラクタ。
         /// </summary>
@@ -37,8 +40,46 @@ namespace SerialUtility {
                 // The stream is kept from the moment the port opens, so it can still be closed
                 // after the port itself has gone away.
                 this._safeBaseStream = base.BaseStream;
+                // Mono の SerialPort は DataReceived を発生させないので、受信を見張って呼び出す。
+                if( Type.GetType( "Mono.Runtime" ) != null ) {
+                    this._receiveWatcher = new Thread( this.WatchReceive );
+                    this._receiveWatcher.IsBackground = true;
+                    this._receiveWatcher.Start();
+                }
             } catch( Exception ex ) {
                 Melvivex.Program.ExceptionLogDummy( "Open", ex, "" );
+            }
+        }
+
+        /// <summary>
+        /// 受信データの通知。
+        /// </summary>
+        public new event SerialDataReceivedEventHandler DataReceived {
+            add {
+                base.DataReceived += value;
+                this._dataReceived += value;
+            }
+            remove {
+                base.DataReceived -= value;
+                this._dataReceived -= value;
+            }
+        }
+
+        /// <summary>
+        /// 受信の見張り(Mono)。ポートが開いている間、受信データがあれば DataReceived を呼ぶ。
+        /// </summary>
+        private void WatchReceive() {
+            while( this._receiveWatcher == Thread.CurrentThread && this.IsOpen ) {
+                try {
+                    SerialDataReceivedEventHandler handler = this._dataReceived;
+                    if( handler != null && this.BytesToRead > 0 ) {
+                        handler( this, null );
+                    }
+                } catch( InvalidOperationException ) {
+                    // 見張りの途中で閉じられた
+                } catch( IOException ) {
+                }
+                Thread.Sleep( 10 );
             }
         }
 

@@ -2383,7 +2383,7 @@ namespace Melvivex
             // 当プログラム操作回数
             // Scratch操作回数
 
-            string[] log_lines = log_data.Replace("\r\n", "\r").Split('\r');
+            string[] log_lines = log_data.Replace("\r\n", "\r").Split('\r', '\n');
 
             long num_of_boot = 0;
             long num_of_click = 0;
@@ -2399,7 +2399,7 @@ namespace Melvivex
                 if (log_line.Contains(": C,"))
                 {
                     num_of_click++;
-                    if (log_line.Contains("\"Melvivex\""))
+                    if (log_line.Contains("\"MelvivexPc\""))
                     {
                         num_of_qumpc_click++;
                     }

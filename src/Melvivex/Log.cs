@@ -125,6 +125,7 @@ namespace Melvivex
             }
             MelvivexMain.Instance.SystemEndTime = DateTime.Now;
             MelvivexMain.Instance.OutputOperationLog("E,\"Program ended.\"");
+            MelvivexMain.Instance.AnalyzeLogData(MelvivexMain.Instance.ReadOperationLogFile());
         }
     }
 }

@@ -41,6 +41,18 @@ namespace Melvivex.Controls
             base.OnMouseLeave(e);
         }
 
+        /// <summary>
+        /// 操作ログ(OperationLog.Start 以降)にクリックを記録する
+        /// </summary>
+        protected override void OnClick(EventArgs e)
+        {
+            if (MelvivexMain.Instance.OperationLogPath != string.Empty)
+            {
+                MelvivexMain.Instance.LoggingClick(FindForm(), this, e);
+            }
+            base.OnClick(e);
+        }
+
         private void UpdateBackgroundImage()
         {
             Image image = _mouse_over ? _over_background_image : _normal_background_image;

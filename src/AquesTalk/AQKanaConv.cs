@@ -5,7 +5,7 @@ namespace AquesTalk
 {
     /// <summary>
     /// 読み(カナ)をロボットの音声合成が受け付けるローマ字に変換する。
-    /// ッ は次の子音を重ね、ー は直前の母音を伸ばし、ン は "nn" にする
+    /// ッ は次の子音を重ね、ー は "-"(長音)、ン は "nn"、、 は "," にする
     /// </summary>
     public static class AQKanaConv
     {
@@ -23,7 +23,7 @@ namespace AquesTalk
             "リャ,rya,リュ,ryu,リョ,ryo,ギャ,gya,ギュ,gyu,ギョ,gyo,ジャ,ja,ジュ,ju,ジョ,jo," +
             "ビャ,bya,ビュ,byu,ビョ,byo,ピャ,pya,ピュ,pyu,ピョ,pyo,シェ,she,ジェ,je,チェ,che," +
             "ティ,ti,ディ,di,トゥ,tu,ドゥ,du,ファ,fa,フィ,fi,フェ,fe,フォ,fo,ウィ,wi,ウェ,we,ウォ,wo," +
-            "ヴァ,va,ヴィ,vi,ヴェ,ve,ヴォ,vo,、,/,。,.,？,?,！,.,　, ";
+            "ヴァ,va,ヴィ,vi,ヴェ,ve,ヴォ,vo,ー,-,。,.,？,?,！,.,　, ";
 
         /// <summary>
         /// 変換表を作る
@@ -36,6 +36,8 @@ namespace AquesTalk
             {
                 _table[items[i]] = items[i + 1];
             }
+            // 読点は表の区切り(,)と同じ文字になるので別に登録する
+            _table["、"] = ",";
         }
 
         public static string Kana2Roman(string kana)
@@ -53,15 +55,6 @@ namespace AquesTalk
                 if (c == 'ッ')
                 {
                     double_consonant = true;
-                    continue;
-                }
-                if (c == 'ー')
-                {
-                    // 直前の母音を伸ばす
-                    if (sb.Length > 0 && "aiueo".IndexOf(sb[sb.Length - 1]) >= 0)
-                    {
-                        sb.Append(sb[sb.Length - 1]);
-                    }
                     continue;
                 }
                 string roman = null;

@@ -11,11 +11,14 @@
  *
  * Exports (plain names; the ...A / ...W spellings are aliases of the same code,
  * the W ones take UTF-16 buffers):
- *   user32:   FindWindow, FindWindowEx, GetForegroundWindow            -> NULL
+ *   user32:   FindWindow, FindWindowEx                                -> NULL
+ *             GetForegroundWindow -> a fixed handle for this process's own window
+ *             (every window here is the calling process's own)
  *             SendMessage -> 0, PostMessage -> TRUE
  *             GetWindowLong, GetWindowTextLength -> 0
  *             GetWindowText, GetClassName  -> write "" and return 0
- *             GetWindowThreadProcessId     -> 0 (writes 0 to the pid when given)
+ *             GetWindowThreadProcessId     -> 0 (writes the calling process's pid
+ *             when given, 0 for a NULL window)
  *             SetWindowsHookEx -> fake handle, UnhookWindowsHookEx -> TRUE,
  *             CallNextHookEx -> 0
  *             HideCaret -> TRUE
@@ -36,6 +39,7 @@
  */
 #include <stdint.h>
 #include <stddef.h>
+#include <unistd.h>
 
 #define EXPORT __attribute__((visibility("default")))
 #define ALIAS(name) __attribute__((alias(#name), visibility("default")))
@@ -82,9 +86,11 @@ EXPORT intptr_t FindWindowExW(intptr_t parent, intptr_t child_after,
     return 0;
 }
 
+#define OWN_WINDOW ((intptr_t)0x8000)
+
 EXPORT intptr_t GetForegroundWindow(void)
 {
-    return 0;
+    return OWN_WINDOW;
 }
 
 EXPORT intptr_t SendMessage(intptr_t hwnd, uint32_t msg, uintptr_t wparam, intptr_t lparam)
@@ -161,9 +167,8 @@ EXPORT int32_t GetClassNameW(intptr_t hwnd, WCHAR16 *class_name, int32_t max_cou
  * second argument is a pointer to a 32-bit pid, or NULL. */
 EXPORT uint32_t GetWindowThreadProcessId(intptr_t hwnd, int32_t *process_id)
 {
-    (void)hwnd;
     if (process_id != NULL)
-        *process_id = 0;
+        *process_id = (hwnd != 0) ? (int32_t)getpid() : 0;
     return 0;
 }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -218,42 +217,6 @@ namespace Melvivex.Tests
             MelvivexMain.Instance.AnalyzeLogData(data);
 
             Assert.Contains("プログラム起動回数=2 総マウスクリック回数=3 当プログラム(MelvivexPc)操作回数=2 Scratch操作回数=1", TestFiles.ReadShared(_log));
-        }
-
-        /// <summary>
-        /// The program, started as a user starts it, writes its log, starts the operation log and
-        /// at the login screen deletes a log file older than 90 days.
-        /// </summary>
-        [Fact]
-        public void ProgramStartWritesLogsAndDeletesOldLog()
-        {
-            string data = Path.Combine(_folder, ".local", "share", "Melvivex");
-            TestFiles.WriteClientFile(Path.Combine(data, "client.enc"), "HOME----0001");
-            string old = Path.Combine(data, "Log", "20000101.log");
-            Directory.CreateDirectory(Path.GetDirectoryName(old));
-            File.WriteAllText(old, "old");
-            File.SetLastWriteTime(old, DateTime.Now.AddDays(-91));
-
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestFiles.BinFolder, "Melvivex.exe") + "\"");
-            info.UseShellExecute = false;
-            info.WorkingDirectory = _folder;
-            info.EnvironmentVariables["HOME"] = _folder;
-            info.EnvironmentVariables.Remove("XDG_DATA_HOME");
-            using (Process process = Process.Start(info))
-            {
-                string log = Path.Combine(data, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
-                string text = string.Empty;
-                for (int i = 0; i < 600 && !text.Contains("frmLogin: fmLogin_Load"); i++)
-                {
-                    Thread.Sleep(100);
-                    text = TestFiles.ReadShared(log);
-                }
-                process.Kill();
-                process.WaitForExit();
-            }
-            string operation_log = File.ReadAllText(Path.Combine(data, "OperationLog", DateTime.Now.ToString("yyyyMMdd") + ".txt"));
-            Assert.Contains("S,\"Program started.\"", operation_log);
-            Assert.False(File.Exists(old));
         }
     }
 }

@@ -258,7 +258,7 @@ namespace Melvivex
 			}
 			else
 			{
-				if (MelvivexMain.Instance.Arduino.Connect(f.SerialType, f.ComPort, 3, 3) == false)
+				if (MelvivexMain.Instance.Arduino.Connect(f.SerialType, f.ComPort, f.Baudrate, 3) == false)
 				{
 					Program.ErrorLog("Reconnect", "Connect com failure.");
 					return false;

@@ -22,7 +22,7 @@ namespace Melvivex.Tests
         /// <summary>The answers to give to the message boxes in turn; the last one repeats.</summary>
         public DialogResult[] Answers = { DialogResult.OK };
 
-        /// <summary>Called once for each other form when it is first seen visible.</summary>
+        /// <summary>Called once for each other form when it is first seen visible and loaded.</summary>
         public Action<Form> OnForm;
 
         public DialogAnswerer()
@@ -44,7 +44,8 @@ namespace Melvivex.Tests
                 ((Controls.ExButton)(button ?? box.Controls.OfType<Controls.ExButton>().First(b => b.Visible))).PerformClick();
                 return;
             }
-            if (_in_form || OnForm == null)
+            // A form shown is visible already while its Load runs (which may pump messages).
+            if (_in_form || OnForm == null || new System.Diagnostics.StackTrace().GetFrames().Any(f => f.GetMethod().Name == "OnLoad"))
             {
                 return;
             }

@@ -410,5 +410,137 @@ namespace Melvivex.Tests
                 Assert.False(MelvivexMain.Instance.Arduino.IsOpen());
             }
         }
+            // ------------------------------------------------------------------ rules
+
+        [DllImport("libc")]
+        private static extern int openpty(out int master, out int slave, IntPtr name, IntPtr termp, IntPtr winp);
+        [DllImport("libc")]
+        private static extern IntPtr ttyname(int fd);
+        [DllImport("libc")]
+        private static extern IntPtr write(int fd, byte[] buf, IntPtr count);
+        [DllImport("libc")]
+        private static extern int close(int fd);
+
+        /// <summary>
+        /// CommArduino's receive handler sorts the robot's and the adapter's lines (written by the
+        /// test on a pseudo-terminal) into the fields its callers read.
+        /// </summary>
+        [Theory]
+        [InlineData("S,30,520,0,0,90,90,90,90,90,180,600,640,0,E", "S,30,520,0,0,90,90,90,90,90,180,600,640,0,E|NONE|NONE||0,0")]
+        [InlineData("End,130,S,5,E", "S,5,E|NONE|NONE||0,0")]
+        [InlineData("End", "End|NONE|NONE||0,0")]
+        [InlineData("USB,OK", "USB,OK|USB|NONE||0,0")]
+        [InlineData("BLT,OK", "BLT,OK|BLT|NONE||0,0")]
+        [InlineData("MON", "MON|NONE|ON||0,0")]
+        [InlineData("MOF", "MOF|NONE|OFF||0,0")]
+        [InlineData("INI,0925,0900,0900,0900,0900,0900,0880", "INI,0925,0900,0900,0900,0900,0900,0880|NONE|NONE||925,880")]
+        [InlineData("INF", "INF|NONE|NONE||0,0")]
+        [InlineData("INM,300,004", "INM,300,004|NONE|NONE||0,0")]
+        [InlineData("MPL,0610", "MPL,0610|NONE|NONE||0,0")]
+        [InlineData("..SDH,Melvivex,Maker,2.01.05,001EC0A7B2C4", "SDH,Melvivex,Maker,2.01.05,001EC0A7B2C4|NONE|NONE||0,0")]
+        [InlineData("AOK", "AOK|NONE|NONE||0,0")]
+        [InlineData("Connected", "Connected|NONE|NONE||0,0")]
+        [InlineData("001EC0A7B2C4", "001EC0A7B2C4|NONE|NONE|001EC0A7B2C4|0,0")]
+        public void RepliesAreParsed(string line, string expected)
+        {
+            int master, slave;
+            Assert.Equal(0, openpty(out master, out slave, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero));
+            Process.Start("ln", "-s " + Marshal.PtrToStringAnsi(ttyname(slave)) + " COM7").WaitForExit();
+            close(slave);
+            CommArduino com = new CommArduino();
+            com.Initialize();
+            CommReceiveEventArgs received = null;
+            AutoResetEvent done = new AutoResetEvent(false);
+            com.OnReceiveCommResp += (sender, e) => { received = e; done.Set(); };
+            try
+            {
+                Assert.True(com.Connect(SERIAL_TYPE.BLT, "COM7", 115200, 1));
+                byte[] data = System.Text.Encoding.ASCII.GetBytes(line + "\r\n");
+                write(master, data, (IntPtr)data.Length);
+
+                Assert.True(done.WaitOne(3000));
+                Assert.Equal(expected, string.Join("|", received.ReceivedData, received.ConnectSerial, received.MotorPower,
+                    received.RN4020_MAC, received.InitAngle[0] + "," + received.InitAngle[6]));
+            }
+            finally
+            {
+                com.Disconnect();
+                close(master);
+            }
+        }
+
+        private static void SetFirmwareVersion(string version)
+        {
+            typeof(MelvivexMain).GetProperty("FirmwareVersion").SetValue(MelvivexMain.Instance, version);
+        }
+
+        /// <summary>
+        /// The battery percentage: from firmware 2.01 on, the level (10 mV) between a floor and a
+        /// span that depend on the motor power limit; older firmware reports it as is; no firmware
+        /// known gives -1.
+        /// </summary>
+        [Theory]
+        [InlineData("2.01.05", 600, 640, 96)]
+        [InlineData("2.01.05", 600, 540, 0)]
+        [InlineData("2.01.05", 600, 700, 100)]
+        [InlineData("2.01.05", 450, 640, 26)]
+        [InlineData("2.01", 550, 570, 50)]
+        [InlineData("2.00.09", 0, 75, 75)]
+        [InlineData("-.-.-", 600, 640, -1)]
+        public void MotorPowerLevelRate(string firmware, int limit, int level, int rate)
+        {
+            SetFirmwareVersion(firmware);
+            MelvivexMain.Instance.MotorPowerLimit = limit;
+            MelvivexMain.Instance.MelvivexResponse.MotorPowerLevel = level;
+
+            Assert.Equal(rate, MelvivexMain.Instance.GetMotorPowerLevelRate());
+        }
+
+        /// <summary>
+        /// Firmware before 2.01 has no motor power limit and raw microphone values; after 2.01.03
+        /// the microphone release time is fixed.
+        /// </summary>
+        [Theory]
+        [InlineData("2.00.09", false, false)]
+        [InlineData("2.01", true, false)]
+        [InlineData("2.01.03", true, false)]
+        [InlineData("2.01.04", true, true)]
+        [InlineData("10.0", true, true)]
+        public void FirmwareVersionDecidesTheFeatures(string firmware, bool direct, bool fixed_release_time)
+        {
+            SetFirmwareVersion(firmware);
+            MelvivexMain.Instance.MotorPowerLimit = 600;
+
+            MelvivexMain.Instance.CheckFirmVersion();
+
+            Assert.Equal(direct, MelvivexMain.Instance.MicValueDirect);
+            Assert.Equal(fixed_release_time, MelvivexMain.Instance.MicValueReleaseTime);
+            Assert.Equal(direct ? 600 : 0, MelvivexMain.Instance.MotorPowerLimit);
+        }
+
+        /// <summary>
+        /// A newer firmware in the version list is announced; the same or an older one is not.
+        /// </summary>
+        [Theory]
+        [InlineData("2.01.05", "2.01.06", false)]
+        [InlineData("2.01.05", "2.01.05", true)]
+        [InlineData("2.01.05", "2.01", true)]
+        public void FirmwareVersionCheckAnnouncesANewerFirmware(string firmware, string latest, bool up_to_date)
+        {
+            SetFirmwareVersion(firmware);
+            MelvivexMain.Instance.VerInfoItem["Melvivex_firm"] = new VerInfo("Melvivex_firm") { Version = latest };
+            try
+            {
+                using (DialogAnswerer answerer = new DialogAnswerer())
+                {
+                    Assert.Equal(up_to_date, MelvivexMain.Instance.FirmwareVersionCheck(null));
+                    Assert.Equal(up_to_date ? 0 : 1, answerer.Messages.Count(m => m.Contains("( " + latest + " )")));
+                }
+            }
+            finally
+            {
+                MelvivexMain.Instance.VerInfoItem.Remove("Melvivex_firm");
+            }
+        }
     }
 }

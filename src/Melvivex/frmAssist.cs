@@ -102,7 +102,8 @@ namespace Melvivex
         }
 
         /// <summary>
-        /// 1分ごと: 時刻を更新し、つながっていれば電池を調べる。シリアルのスレッドからも呼ばれる
+        /// 1分ごと: 時刻を更新し、つながっていれば電池を調べる。
+        /// シリアルのスレッド(ロボットの応答ごと)からは電池の表示だけ更新する(調べるとその応答でまた呼ばれる)
         /// </summary>
         public void OnChangeMinute()
         {
@@ -112,7 +113,7 @@ namespace Melvivex
             }
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new MethodInvoker(OnChangeMinute));
+                this.BeginInvoke(new MethodInvoker(ExecCheckButtery));
                 return;
             }
             this.lblTime.Text = DateTime.Now.ToString("HH:mm");

@@ -673,6 +673,11 @@ namespace Melvivex
                 Program.ShowMessageBox(this, "スクラッチが起動できないぞ。\rもう一度インストールだ", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return false;
             }
+            // 作業用ファイルの準備
+            if (!ProjectFile.MakeWork())
+            {
+                return false;
+            }
             if (!this.ConnectAndInit())
             {
                 return false;

@@ -214,17 +214,19 @@ namespace Melvivex
                         string file_path_body = Path.Combine(Path.GetDirectoryName(use_file), Path.GetFileNameWithoutExtension(use_file));
                         string decrypted_file = file_path_body + ".dec";
                         // A result of zero or less is treated as plain text. The file is converted
-                        // in place: Encrypt is expected to write client.enc in the same folder,
-                        // which then replaces the original under its own name.
+                        // in place: Encrypt writes client.enc in the same folder from a plain copy,
+                        // which is deleted afterwards.
                         if (FileManager.Instance.IsBinaryFile(use_file) <= 0 )
                         {
                             // クリア形式の場合は暗号化ファイルに変換して使用する
                             string encrypted_file = Path.Combine(fileInfo.Directory.FullName, "client.enc");
+                            // client.enc自身を暗号化するので、平文は別名に写してから暗号化する
+                            string plain_file = file_path_body + ".xml";
+                            System.IO.File.Copy(use_file, plain_file, true);
                             if (System.IO.File.Exists(encrypted_file) == true)
                                 System.IO.File.Delete(encrypted_file);
-                            FileManager.Instance.Encrypt(use_file, "<client-file-key>");
-                            System.IO.File.Delete(use_file);
-                            System.IO.File.Move(encrypted_file, use_file);
+                            FileManager.Instance.Encrypt(plain_file, "<client-file-key>");
+                            System.IO.File.Delete(plain_file);
                         }
                         doc = new XmlDocument();
                         doc.XmlResolver = null;

@@ -141,6 +141,8 @@ namespace Melvivex
 				{
 					if (ret == CheckUserResult.CheckErrorAtServer)
 						ErrorFactor = LoginErrorFactor.ErrorFromServer;
+					else if (ret == CheckUserResult.Expired)
+						ErrorFactor = LoginErrorFactor.ExpiredUser;
 					return false;
 				}
 			}

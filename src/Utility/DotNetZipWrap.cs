@@ -33,7 +33,7 @@ namespace Utility
 					}
 					if (extension.Length == 0)
 					{
-						string text = item3.Replace(root_path + "\\", "");
+						string text = item3.Replace(root_path + Path.DirectorySeparatorChar, "");
 						zipFile.AddDirectoryByName(text);
 						zipFile.AddDirectory(item3, text);
 					}

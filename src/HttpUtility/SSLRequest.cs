@@ -195,7 +195,12 @@ namespace HttpUtility
 
             try
             {
-                byte[] stResponse = ReadBytes(req.GetResponse().GetResponseStream());
+                // 応答を閉じて接続を返す(閉じないと同じホストへの次の要求が接続待ちになる)
+                byte[] stResponse;
+                using (WebResponse res = req.GetResponse())
+                {
+                    stResponse = ReadBytes(res.GetResponseStream());
+                }
                 // The response is decoded with Encode, UTF-8 by default; any charset the server
                 // declares is not read here.
                 stRes = _encode.GetString(stResponse);

@@ -657,7 +657,7 @@ namespace Melvivex
 							string from	= string.Empty;
 							string to	= string.Empty;
 							string f	= Path.Combine(root_path, m);
-							string t	= Path.Combine(Application.StartupPath, m);
+							string t	= Path.Combine(Program.LocalLogRoot, m);
 							if (is_login)
 							{
 								from	= f;
@@ -1935,7 +1935,7 @@ namespace Melvivex
 				{
 					user				= sr.ReadToEnd();
 				}
-				user = user.Replace("\r\n", "");
+				user = user.Replace(Environment.NewLine, "");
 			}
 			LastLoginUser			= user;
 		}

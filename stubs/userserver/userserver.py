@@ -65,6 +65,7 @@ class Handler(BaseHTTPRequestHandler):
         self.send_response(status)
         self.send_header("Content-Type", "text/html; charset=utf-8")
         self.send_header("Content-Length", str(len(data)))
+        self.send_header("Connection", "close")   # the program's WebClient must not reuse it
         self.end_headers()
         self.wfile.write(data)
 

@@ -2383,7 +2383,7 @@ namespace Melvivex
             // 当プログラム操作回数
             // Scratch操作回数
 
-            string[] log_lines = log_data.Replace("\r\n", "\r").Split('\r');
+            string[] log_lines = log_data.Replace("\r\n", "\r").Split('\r', '\n');
 
             long num_of_boot = 0;
             long num_of_click = 0;
@@ -2399,7 +2399,7 @@ namespace Melvivex
                 if (log_line.Contains(": C,"))
                 {
                     num_of_click++;
-                    if (log_line.Contains("\"Melvivex\""))
+                    if (log_line.Contains("\"MelvivexPc\""))
                     {
                         num_of_qumpc_click++;
                     }
@@ -2828,7 +2828,7 @@ namespace Melvivex
                 read_time_out = _serial_obj.ReadTimeout;
                 write_time_up = _serial_obj.WriteTimeout;
                 _serial_obj.OnReceived = new RN4020SerialObject.ReceivedDelegate(this.Received);
-                _serial_obj.ComPort = new SafeSerialPort(port_name, baud_rate, parity, data_bits, stop_bits);
+                _serial_obj.ComPort = new SerialUtility.SafeSerialPort(port_name, baud_rate, parity, data_bits, stop_bits);
                 _serial_obj.ComPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(_serial_obj.DataReceived);
                 _serial_obj.ComPort.RtsEnable = true;
                 _serial_obj.ComPort.ReadTimeout = read_time_out;

@@ -204,7 +204,7 @@ namespace Melvivex
 
             // 迅夢環境ファイルの存在チェック
             bool ret = false;
-            foreach (CourseInfo.UnitInfo unit in MelvivexMain.Instance.Course.UnitList)
+            foreach (CourseInfo.UnitInfo unit in Instance.Course.UnitList)
             {
                 // Missing lesson files are only logged and their units are not removed. Units with
                 // an empty file name are not checked.
@@ -321,7 +321,7 @@ namespace Melvivex
                 System.IO.File.Delete(binary_file);
 
             // 迅夢環境ファイルをダウンロードする
-            if (DownloadArchiveFile(archive_file) != true) return false;
+            if (DownloadArchiveFile(binary_file) != true) return false;
 
             // ダウンロードした迅夢環境ファイルを解凍する
             if (Directory.Exists(TypingRootPath))

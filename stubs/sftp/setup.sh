@@ -3,7 +3,7 @@
 # client file, port 22), where Melvivex fetches and stores the pupils' archives
 # (/ftpdir/qumenv/<client>/Qumenv_<user>.zip, MasterQumenv_<client>.zip) and other files under
 # /ftpdir/. Debian's openssh-server does the real work on this machine:
-#   - account "sftp-user" with the password the program sends (ServerInterface callers),
+#   - account "sftp-user" with the passwords the program sends (ServerInterface callers),
 #   - SFTP only, chrooted into ROOT, so the remote path /ftpdir/... is ROOT/ftpdir/...,
 #   - sshd started (if not running) on port 22.
 # Files put under ROOT/ftpdir by root must be given to sftp-user (chown -R sftp-user ROOT/ftpdir)
@@ -16,6 +16,18 @@ PASSWORD='<SFTP_PASSWORD>'
 
 id "$USER_NAME" >/dev/null 2>&1 || useradd --no-create-home --home-dir / --shell /usr/sbin/nologin "$USER_NAME"
 echo "$USER_NAME:$PASSWORD" | chpasswd
+# The typing lessons (MelvivexTyping) sign in as the same account with a password of their own;
+# PAM (pam_exec, ahead of the account's password) accepts that one too.
+TYPING_PASSWORD='<sftp-password>'
+CHECK=/usr/local/sbin/melvivex-sftp-password
+cat > "$CHECK" <<EOF
+#!/bin/bash
+# written by stubs/sftp/setup.sh: the second password of $USER_NAME (stand-in SFTP server)
+IFS= read -r -d '' pw
+[ "\$PAM_USER" = "$USER_NAME" ] && [ "\$pw" = '$TYPING_PASSWORD' ]
+EOF
+chmod 755 "$CHECK"
+grep -q "$CHECK" /etc/pam.d/sshd || sed -i "1i auth sufficient pam_exec.so expose_authtok quiet $CHECK" /etc/pam.d/sshd
 
 # chroot needs a root-owned folder nobody else may write; the served tree is below it
 mkdir -p "$ROOT/ftpdir"

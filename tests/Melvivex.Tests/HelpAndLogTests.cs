@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -42,7 +43,7 @@ namespace Melvivex.Tests
         /// <summary>
         /// Clicks the message box's button as soon as one is shown and keeps its text.
         /// </summary>
-        private static System.Windows.Forms.Timer AnswerMessageBox()
+        internal static System.Windows.Forms.Timer AnswerMessageBox(List<string> messages = null)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
@@ -50,6 +51,10 @@ namespace Melvivex.Tests
             {
                 if (frmMsgBox.Instance != null && frmMsgBox.Instance.Visible)
                 {
+                    if (messages != null)
+                    {
+                        messages.Add(frmMsgBox.Instance.Message);
+                    }
                     foreach (Control c in frmMsgBox.Instance.Controls)
                     {
                         if (c is Controls.ExButton && c.Visible)

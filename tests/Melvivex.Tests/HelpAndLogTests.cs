@@ -14,7 +14,6 @@ namespace Melvivex.Tests
     {
         private readonly string _folder = TestFiles.NewFolder();
         private readonly string _log;
-        private readonly string _log_path = MelvivexMain.Instance.LogPath;
 
         public HelpAndLogTests()
         {
@@ -31,7 +30,8 @@ namespace Melvivex.Tests
                 MelvivexMain.Instance.HelpForm.Dispose();
                 MelvivexMain.Instance.HelpForm = null;
             }
-            MelvivexMain.Instance.LogPath = _log_path;
+            // empty: LogPath is worked out again from Program.LocalLogRoot
+            MelvivexMain.Instance.LogPath = string.Empty;
             MelvivexMain.Instance.Edition = MelvivexMain.MelvivexEdition.Home;
             MelvivexMain.Instance.LocalHelp = false;
             MelvivexMain.Instance.CurrentCourse = null;

@@ -28,15 +28,20 @@ namespace Melvivex.Tests
         {
             _folder = TestFiles.NewFolder();
             MelvivexMain.Instance.Edition = MelvivexMain.MelvivexEdition.Home;
+            // nobody logged in yet, as at the program's start (other test classes leave their user behind)
+            MelvivexMain.Instance.UserId = string.Empty;
+            MelvivexMain.Instance.CurrentLocalStudentInfo = null;
             if (_data == null)
             {
                 // Program.LocalAppDataRoot (logs, LocalUsers.txt) for all these tests
                 _data = TestFiles.NewFolder();
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", _data);
-                Log.Start(MelvivexMain.Instance.LogPath);
-                MelvivexResource.Initialize(Path.Combine(TestFiles.BinFolder, "Skin"));
-                MelvivexMain.Instance.Initialize();
             }
+            // other test classes move LocalAppDataRoot: set it, the log and the program up again
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _data);
+            MelvivexMain.Instance.LogPath = string.Empty;
+            Log.Start(MelvivexMain.Instance.LogPath);
+            MelvivexResource.Initialize(Path.Combine(TestFiles.BinFolder, "Skin"));
+            MelvivexMain.Instance.Initialize();
             ReadClientFile(true);
             ProjectFile.PathMe = Path.Combine(_folder, "MelvivexDatas");
             Directory.CreateDirectory(ProjectFile.PathMe);

@@ -35,6 +35,9 @@ namespace Melvivex.Tests
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
             }
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Home);
+            // the log folder under the new Program.LocalLogRoot, started as Program.Main starts it
+            MelvivexMain.Instance.LogPath = string.Empty;
+            Log.Start(MelvivexMain.Instance.LogPath);
             if (Directory.Exists(Program.LocalAppDataRoot))
             {
                 foreach (string d in Directory.GetDirectories(Program.LocalAppDataRoot).Where(d => Path.GetFileName(d) != "Log"))
@@ -53,10 +56,7 @@ namespace Melvivex.Tests
             {
                 Directory.Delete(Remote, true);
             }
-            foreach (string f in new[] { "Max.dat", "Progress.dat", "PassedInfo.txt", "LocalSettings.txt", "LastLogin.txt", "LastLoginUser.txt" })
-            {
-                File.Delete(Path.Combine(Application.StartupPath, f));
-            }
+            DeleteStartupFiles();
             ProcessStartInfo info = new ProcessStartInfo("python3", string.Format("\"{0}\" --data \"{1}\" --sftp-root /srv/melvivex-sftp",
                 Path.Combine(root, "stubs", "userserver", "userserver.py"), Path.GetDirectoryName(data)));
             info.UseShellExecute = false;
@@ -67,12 +67,24 @@ namespace Melvivex.Tests
             }
 
             MelvivexMain.Instance.Edition = MelvivexMain.MelvivexEdition.School;
+            // as frmLogin.btOK_Click sets them before a School login with the server reachable
+            UserManager.Instance.LocalMode = false;
+            UserManager.Instance.StandAloneMode = false;
             MelvivexMain.Instance.LevelManageMethod = MelvivexMain.LevelManagementMethodType.Sequential;
             MelvivexMain.Instance.UseCheckTeacher = true;
             MelvivexResource.Initialize(Path.Combine(TestFiles.BinFolder, "Skin"));
             TestFiles.WriteClientFile(Path.Combine(Program.LocalAppDataRoot, "client.enc"), Client);
             Assert.True(MelvivexClientManager.Instance.Read(Path.Combine(Program.LocalAppDataRoot, "client.enc")));
             Assert.True(MelvivexMain.Instance.Initialize());
+        }
+
+        /// <summary>The pupil's files the program keeps beside the exe (the test host's folder here).</summary>
+        static void DeleteStartupFiles()
+        {
+            foreach (string f in new[] { "Max.dat", "Progress.dat", "PassedInfo.txt", "LocalSettings.txt", "LastLogin.txt", "LastLoginUser.txt" })
+            {
+                File.Delete(Path.Combine(Application.StartupPath, f));
+            }
         }
 
         static bool Answers()
@@ -92,6 +104,8 @@ namespace Melvivex.Tests
             _server.Kill();
             _server.WaitForExit();
             _server.Dispose();
+            Log.Stop();
+            DeleteStartupFiles();
             MelvivexMain.Instance.Edition = _edition;
         }
 

@@ -40,35 +40,6 @@ namespace Melvivex.Tests
             Log.Stop();
         }
 
-        /// <summary>
-        /// Clicks the message box's button as soon as one is shown and keeps its text.
-        /// </summary>
-        internal static System.Windows.Forms.Timer AnswerMessageBox(List<string> messages = null)
-        {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                if (frmMsgBox.Instance != null && frmMsgBox.Instance.Visible)
-                {
-                    if (messages != null)
-                    {
-                        messages.Add(frmMsgBox.Instance.Message);
-                    }
-                    foreach (Control c in frmMsgBox.Instance.Controls)
-                    {
-                        if (c is Controls.ExButton && c.Visible)
-                        {
-                            ((Controls.ExButton)c).PerformClick();
-                            break;
-                        }
-                    }
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
         private frmAssistConfirm ShowAssistMenu(Form owner)
         {
             frmAssistConfirm menu = new frmAssistConfirm();
@@ -105,7 +76,7 @@ namespace Melvivex.Tests
             MelvivexMain.Instance.CurrentCourse.HelpUrl = "http://help.invalid/unit/page 1.html";
 
             using (Form owner = new Form())
-            using (System.Windows.Forms.Timer timer = AnswerMessageBox())
+            using (new DialogAnswerer().Answer())
             {
                 MovieButton(ShowAssistMenu(owner)).PerformClick();
             }

@@ -115,7 +115,7 @@ namespace Melvivex.Tests
         /// </summary>
         private void Connect()
         {
-            using (FormDriver answerer = new FormDriver())
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
             {
                 Assert.True(MelvivexMain.Instance.ConnectArduino(), ProgramLog + RobotLog);
             }
@@ -170,10 +170,9 @@ namespace Melvivex.Tests
         [Fact]
         public void NoRobotEndsInRetryOrCancelMessage()
         {
-            using (FormDriver answerer = new FormDriver())
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.Retry, DialogResult.Cancel))
             using (frmSearchCom frm = new frmSearchCom())
             {
-                answerer.Answers = new[] { DialogResult.Retry, DialogResult.Cancel };
                 frm.Mode = frmSearchCom.SearchMode.Init;
 
                 Assert.Equal(DialogResult.Cancel, frm.ShowDialog());
@@ -192,7 +191,7 @@ namespace Melvivex.Tests
             StartRobot();
             Connect();
 
-            using (FormDriver answerer = new FormDriver())
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
             using (Form owner = new Form())
             {
                 MelvivexMain.Instance.ReconnectProc(owner);
@@ -237,7 +236,7 @@ namespace Melvivex.Tests
             Assert.Equal(600, MelvivexMain.Instance.MotorPowerLimit);
             Assert.Equal(640, MelvivexMain.Instance.MelvivexResponse.MotorPowerLevel);
             Assert.Equal(96, MelvivexMain.Instance.GetMotorPowerLevelRate());
-            using (FormDriver answerer = new FormDriver())
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
             {
                 Assert.True(MelvivexMain.Instance.CheckAndWarning(null));
 
@@ -261,7 +260,7 @@ namespace Melvivex.Tests
 
         private static string Text(Form form, string field)
         {
-            return FormDriver.Field<Control>(form, field).Text;
+            return DialogAnswerer.Field<Control>(form, field).Text;
         }
 
         /// <summary>
@@ -279,21 +278,17 @@ namespace Melvivex.Tests
             frmMain main = NewMainWindow();
             string[] shown = null;
             bool result;
-            using (FormDriver answerer = new FormDriver())
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
             {
-                answerer.OnForm = form =>
+                answerer.Always<frmRobotStart>(form =>
                 {
-                    if (!(form is frmRobotStart))
-                    {
-                        return;
-                    }
                     foreach (string button in new[] { "btLED", "btSOUND", "btRIP", "btMIC", "btFACE", "btARM", "btFOOT", "btALL", "btBattery" })
                     {
-                        FormDriver.Click(form, button);
+                        DialogAnswerer.Click(form, button);
                     }
                     shown = new[] { Text(form, "lbRIP"), Text(form, "lbMIC"), Text(form, "lblBattery"), Text(form, "lblFirmVersion") };
-                    FormDriver.Click(form, close);
-                };
+                    DialogAnswerer.Click(form, close);
+                });
                 result = (bool)CallPrivate(main, "ConnectAndInit", true);
                 Assert.Empty(answerer.Messages);
             }
@@ -327,28 +322,24 @@ namespace Melvivex.Tests
             NewMainWindow();
             decimal offset = 0, release = 0;
             string firmware = null, distance = null, mic = null;
-            using (FormDriver answerer = new FormDriver())
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
             using (frmRobotInit frm = new frmRobotInit())
             {
-                answerer.OnForm = form =>
+                answerer.Always<frmRobotInit>(form =>
                 {
-                    if (!(form is frmRobotInit))
-                    {
-                        return;
-                    }
                     firmware = Text(form, "lblFirmVersion");
-                    FormDriver.Click(form, "bnAll90");
-                    FormDriver.Field<NumericUpDown>(form, "numericUpDown3").Value = 2.5M;
-                    FormDriver.Field<NumericUpDown>(form, "nudMicReleaseTime").Value = 3;
-                    FormDriver.Click(form, "btnUpdate");
-                    offset = FormDriver.Field<NumericUpDown>(form, "numericUpDown3").Value;
-                    release = FormDriver.Field<NumericUpDown>(form, "nudMicReleaseTime").Value;
-                    FormDriver.Click(form, "bnAll90");
-                    FormDriver.Click(form, "btnStand");
-                    FormDriver.Click(form, "btnOneFootRight");
-                    FormDriver.Click(form, "btnOneFootLeft");
-                    FormDriver.Field<CheckBox>(form, "chkMicCheck").Checked = true;
-                    FormDriver.Field<CheckBox>(form, "chkUSonicCheck").Checked = true;
+                    DialogAnswerer.Click(form, "bnAll90");
+                    DialogAnswerer.Field<NumericUpDown>(form, "numericUpDown3").Value = 2.5M;
+                    DialogAnswerer.Field<NumericUpDown>(form, "nudMicReleaseTime").Value = 3;
+                    DialogAnswerer.Click(form, "btnUpdate");
+                    offset = DialogAnswerer.Field<NumericUpDown>(form, "numericUpDown3").Value;
+                    release = DialogAnswerer.Field<NumericUpDown>(form, "nudMicReleaseTime").Value;
+                    DialogAnswerer.Click(form, "bnAll90");
+                    DialogAnswerer.Click(form, "btnStand");
+                    DialogAnswerer.Click(form, "btnOneFootRight");
+                    DialogAnswerer.Click(form, "btnOneFootLeft");
+                    DialogAnswerer.Field<CheckBox>(form, "chkMicCheck").Checked = true;
+                    DialogAnswerer.Field<CheckBox>(form, "chkUSonicCheck").Checked = true;
                     for (int i = 0; i < 40 && Text(form, "lblUSonicValue") == string.Empty; i++)
                     {
                         Application.DoEvents();
@@ -356,8 +347,8 @@ namespace Melvivex.Tests
                     }
                     distance = Text(form, "lblUSonicValue");
                     mic = Text(form, "lblMicValue");
-                    FormDriver.Click(form, "bnExit");
-                };
+                    DialogAnswerer.Click(form, "bnExit");
+                });
                 frm.ShiftPressed = true;
                 Assert.Equal(DialogResult.OK, frm.ShowDialog());
             }
@@ -388,11 +379,11 @@ namespace Melvivex.Tests
             StartRobot();
             Connect();
             MelvivexMain.Instance.CheckRobotInit();
-            using (FormDriver answerer = new FormDriver())
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
             using (frmMain main = NewMainWindow())
             {
                 main.Show();
-                FormDriver.Field<System.Windows.Forms.Timer>(main, "timerMain").Start();
+                DialogAnswerer.Field<System.Windows.Forms.Timer>(main, "timerMain").Start();
                 for (int i = 0; i < 60 && Text(main, "lblBattery") != "96 %"; i++)
                 {
                     Application.DoEvents();
@@ -400,7 +391,7 @@ namespace Melvivex.Tests
                 }
                 Assert.Equal("96 %", Text(main, "lblBattery"));
 
-                answerer.OnForm = form => { if (form is frmSwitchOff) FormDriver.Click(form, "btOK"); };
+                answerer.Always<frmSwitchOff>(form => DialogAnswerer.Click(form, "btOK"));
                 MelvivexMain.Instance.SwitchOffProc();
                 Assert.False(MelvivexMain.Instance.Arduino.IsOpen());
                 Assert.Contains("<- K", RobotLog);
@@ -531,7 +522,7 @@ namespace Melvivex.Tests
             MelvivexMain.Instance.VerInfoItem["Melvivex_firm"] = new VerInfo("Melvivex_firm") { Version = latest };
             try
             {
-                using (FormDriver answerer = new FormDriver())
+                using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
                 {
                     Assert.Equal(up_to_date, MelvivexMain.Instance.FirmwareVersionCheck(null));
                     Assert.Equal(up_to_date ? 0 : 1, answerer.Messages.Count(m => m.Contains("( " + latest + " )")));

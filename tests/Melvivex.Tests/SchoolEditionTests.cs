@@ -114,13 +114,26 @@ namespace Melvivex.Tests
             return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
         }
 
+        /// <summary>OK for message boxes and frmConfirm/frmIncorrect, the password typed into frmTeacherPassword.</summary>
+        static DialogAnswerer SchoolAnswers(string password)
+        {
+            return new DialogAnswerer().Answer(DialogResult.OK)
+                .Always<frmConfirm>(f => f.DialogResult = DialogResult.OK)
+                .Always<frmIncorrect>(f => f.DialogResult = DialogResult.OK)
+                .Always<frmTeacherPassword>(f =>
+                {
+                    DialogAnswerer.Field<TextBox>(f, "txtInput").Text = password;
+                    DialogAnswerer.Click(f, "btOK");
+                });
+        }
+
         /// <summary>frmMain as after its login dialog returned OK.</summary>
         static frmMain MainAfterLogin(out List<ExListItem> items)
         {
             frmMain frm = new frmMain();
             Call(frm, "Init");
             Call(frm, "ProcAfterLogon");
-            items = SchoolDialogAnswerer.Field<List<ExListItem>>(frm, "exItemList");
+            items = DialogAnswerer.Field<List<ExListItem>>(frm, "exItemList");
             return frm;
         }
 
@@ -158,7 +171,7 @@ namespace Melvivex.Tests
             string path = Path.Combine(Program.LocalAppDataRoot, "client.enc");
             File.WriteAllText(path, "<?xml version=\"1.0\"?>\n<clients><client id=\"" + Client + "\" name=\"x\" /></clients>\n");
             Assert.True(MelvivexClientManager.Instance.Read(path));
-            using (SchoolDialogAnswerer answerer = new SchoolDialogAnswerer())
+            using (DialogAnswerer answerer = SchoolAnswers(null))
             using (frmLogin frm = new frmLogin())
             {
                 Call(frm, "btOK_Click", frm, EventArgs.Empty);
@@ -178,7 +191,7 @@ namespace Melvivex.Tests
                 Assert.Equal(new[] { "000", "001", "002", "003" }, items.Take(4).Select(i => i.UnitNo));
                 Assert.Equal(new[] { first, rest, rest, rest }, items.Take(4).Select(i => i.Startable));
                 Assert.True(items[4].EmptyItem);
-                Assert.False(SchoolDialogAnswerer.Field<Label>(frm, "lbTab4").Enabled);
+                Assert.False(DialogAnswerer.Field<Label>(frm, "lbTab4").Enabled);
             }
         }
 
@@ -187,7 +200,7 @@ namespace Melvivex.Tests
         {
             Assert.True(UserManager.Instance.Login("pupil1", "pass1"));
             List<ExListItem> items;
-            using (SchoolDialogAnswerer answerer = new SchoolDialogAnswerer { TeacherPassword = Client })
+            using (DialogAnswerer answerer = SchoolAnswers(Client))
             using (frmMain frm = MainAfterLogin(out items))
             {
                 Call(frm, "PassedDoubleClick", items[0], EventArgs.Empty);
@@ -195,7 +208,7 @@ namespace Melvivex.Tests
                 Assert.True(items[0].Passed);
                 Assert.True(items[1].Startable);
                 Assert.False(items[2].Startable);
-                Assert.Equal(14, SchoolDialogAnswerer.Field<ExProgressBar>(frm, "exProgressBar").Value);
+                Assert.Equal(14, DialogAnswerer.Field<ExProgressBar>(frm, "exProgressBar").Value);
                 Assert.Contains("1,1", File.ReadAllText(MelvivexMain.Instance.GetMaxDatFilePath()));
                 Assert.Contains(",TST0001,pupil1,1,0,100", File.ReadAllText(UserManager.Instance.GetPassedInfoFilePath("pupil1")));
             }
@@ -207,7 +220,7 @@ namespace Melvivex.Tests
             Assert.True(UserManager.Instance.Login("pupil1", "pass1"));
             long seeded = new FileInfo(Path.Combine(Remote, "Qumenv_pupil1.zip")).Length;
             List<ExListItem> items;
-            using (SchoolDialogAnswerer answerer = new SchoolDialogAnswerer { TeacherPassword = Client })
+            using (DialogAnswerer answerer = SchoolAnswers(Client))
             using (frmMain frm = MainAfterLogin(out items))
             {
                 Call(frm, "PassedDoubleClick", items[0], EventArgs.Empty);
@@ -253,12 +266,12 @@ namespace Melvivex.Tests
             using (frmMain frm = MainAfterLogin(out items))
             {
                 Call(frm, "CreateMenuItems");   // as fmMain_Load does
-                Call(frm, "mnuItem2On_Click", SchoolDialogAnswerer.Field<ToolStripMenuItem>(frm, "mnuItem2On"), EventArgs.Empty);
+                Call(frm, "mnuItem2On_Click", DialogAnswerer.Field<ToolStripMenuItem>(frm, "mnuItem2On"), EventArgs.Empty);
                 Assert.True(MelvivexMain.Instance.DemoProgress);
                 settings.GetType().GetMethod("Reload").Invoke(settings, null);
                 Assert.True((bool)settings.GetType().GetProperty("DemoProgress").GetValue(settings));
 
-                Call(frm, "mnuItem2Off_Click", SchoolDialogAnswerer.Field<ToolStripMenuItem>(frm, "mnuItem2Off"), EventArgs.Empty);
+                Call(frm, "mnuItem2Off_Click", DialogAnswerer.Field<ToolStripMenuItem>(frm, "mnuItem2Off"), EventArgs.Empty);
                 settings.GetType().GetMethod("Reload").Invoke(settings, null);
                 Assert.False((bool)settings.GetType().GetProperty("DemoProgress").GetValue(settings));
             }

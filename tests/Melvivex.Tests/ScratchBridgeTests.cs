@@ -150,7 +150,7 @@ namespace Melvivex.Tests
             {
                 Thread block = new Thread(() => RobotFixture.Get("/QUM_SOUND/77/1000/0.44"));
                 block.Start();
-                Assert.True(FormAnswerer.WaitFor(() => RobotFixture.Get("/poll").Contains("_busy 77\n"), 900));
+                Assert.True(DialogAnswerer.WaitFor(() => RobotFixture.Get("/poll").Contains("_busy 77\n"), 900));
                 block.Join();
 
                 Assert.DoesNotContain("_busy", RobotFixture.Get("/poll"));
@@ -265,8 +265,7 @@ namespace Melvivex.Tests
 
         private static bool StartProject(frmMain main, CourseInfo.UnitInfo unit)
         {
-            using (new FormAnswerer(typeof(frmRobotStart), DialogResult.OK))
-            using (new FormAnswerer(typeof(frmMsgBox), DialogResult.OK))
+            using (new DialogAnswerer().Answer(DialogResult.OK).Always<frmRobotStart>(f => f.DialogResult = DialogResult.OK))
             {
                 MethodInfo start = typeof(frmMain).GetMethod("StartProject", BindingFlags.Instance | BindingFlags.NonPublic);
                 return (bool)start.Invoke(main, new object[] { unit });
@@ -296,7 +295,7 @@ namespace Melvivex.Tests
                 finally
                 {
                     Scratch.Stop();
-                    FormAnswerer.WaitFor(() => main.Visible, 5000);
+                    DialogAnswerer.WaitFor(() => main.Visible, 5000);
                 }
             }
         }
@@ -316,7 +315,7 @@ namespace Melvivex.Tests
 
                 Scratch.ScratchProc.CloseMainWindow();
 
-                Assert.True(FormAnswerer.WaitFor(() => main.Visible, 5000));
+                Assert.True(DialogAnswerer.WaitFor(() => main.Visible, 5000));
                 Assert.Null(main.Assist);
                 Assert.Contains("<- #131", _robot.Log.Substring(sent));
                 Assert.NotEqual(DateTime.MinValue, unit.Start);
@@ -340,14 +339,14 @@ namespace Melvivex.Tests
                     Assert.True(StartProject(main, unit));
                     int sent = _robot.Log.Length;
                     RobotFixture.Get("/QUM_LEDOFF/41/R");
-                    FormAnswerer.WaitFor(() => false, 500);
+                    DialogAnswerer.WaitFor(() => false, 500);
                     Assert.DoesNotContain("<- #142", _robot.Log.Substring(sent));
 
                     MethodInfo click = typeof(frmAssist).GetMethod("frmAssist_MouseClick", BindingFlags.Instance | BindingFlags.NonPublic);
                     click.Invoke(main.Assist, new object[] { main.Assist, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
 
                     frmAssistConfirm menu = null;
-                    FormAnswerer.WaitFor(() => (menu = FindOpen<frmAssistConfirm>()) != null, 2000);
+                    DialogAnswerer.WaitFor(() => (menu = FindOpen<frmAssistConfirm>()) != null, 2000);
                     Assert.Same(main.Assist, menu.Owner);
                     Assert.Same(main, menu.MainForm);
                     Assert.Equal(main.Assist.Left, menu.Right);
@@ -356,7 +355,7 @@ namespace Melvivex.Tests
                 finally
                 {
                     Scratch.Stop();
-                    FormAnswerer.WaitFor(() => main.Visible, 5000);
+                    DialogAnswerer.WaitFor(() => main.Visible, 5000);
                 }
             }
         }

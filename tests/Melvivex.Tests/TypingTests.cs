@@ -129,7 +129,7 @@ namespace Melvivex.Tests
 
         private frmTypingMain ClickTypingButton()
         {
-            using (HelpAndLogTests.AnswerMessageBox(_messages))
+            using (new DialogAnswerer(_messages).Answer())
             {
                 Field<Controls.ExButton>(_main, "btnTyping").PerformClick();
             }
@@ -285,19 +285,8 @@ namespace Melvivex.Tests
             ShowMain();
             frmTypingMain typing = ClickTypingButton();
 
-            using (HelpAndLogTests.AnswerMessageBox(_messages))
-            using (System.Windows.Forms.Timer robot_start = new System.Windows.Forms.Timer())
+            using (new DialogAnswerer(_messages).Answer().Always<frmRobotStart>(f => f.DialogResult = DialogResult.OK))
             {
-                robot_start.Interval = 50;
-                robot_start.Tick += delegate
-                {
-                    frmRobotStart dialog = FindOpen<frmRobotStart>();
-                    if (dialog != null)
-                    {
-                        dialog.DialogResult = DialogResult.OK;
-                    }
-                };
-                robot_start.Start();
                 Field<Controls.ExButton>(Field<Controls.ExListItem>(typing, "lItem1"), "btProgram").PerformClick();
             }
 

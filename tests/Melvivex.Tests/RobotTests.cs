@@ -51,23 +51,7 @@ namespace Melvivex.Tests
         /// </summary>
         private void StartRobot(string options = "")
         {
-            string root = TestFiles.BinFolder;
-            while (!File.Exists(Path.Combine(root, "stubs", "robot", "robot.py")))
-            {
-                root = Path.GetDirectoryName(root.TrimEnd('/'));
-            }
-            ProcessStartInfo info = new ProcessStartInfo(Python, "\"" + Path.Combine(root, "stubs", "robot", "robot.py")
-                + "\" --dir \"" + _folder + "\" --drain 0 --max-wait 100 " + options);
-            info.UseShellExecute = false;
-            info.RedirectStandardError = true;
-            info.RedirectStandardInput = true;
-            _robot = Process.Start(info);
-            _robot.ErrorDataReceived += (s, e) => { lock (_robot_log) { _robot_log.AppendLine(e.Data); } };
-            _robot.BeginErrorReadLine();
-            for (int i = 0; i < 100 && !RobotLog.Contains("pid"); i++)
-            {
-                Thread.Sleep(50);
-            }
+            _robot = TestFiles.StartRobot(_folder, "--drain 0 --max-wait 100 " + options, _robot_log);
         }
 
         private void StopRobot()
@@ -89,25 +73,6 @@ namespace Melvivex.Tests
             get { lock (_robot_log) { return _robot_log.ToString(); } }
         }
 
-        private static string _python;
-        private static string Python
-        {
-            get
-            {
-                if (_python == null)
-                {
-                    ProcessStartInfo info = new ProcessStartInfo("python3", "-c \"import sys;print(sys.executable)\"");
-                    info.UseShellExecute = false;
-                    info.RedirectStandardOutput = true;
-                    using (Process p = Process.Start(info))
-                    {
-                        _python = p.StandardOutput.ReadToEnd().Trim();
-                        p.WaitForExit();
-                    }
-                }
-                return _python;
-            }
-        }
 
         /// <summary>
         /// Logs in with the Bluetooth robot: the port search (frmSearchCom) and the connection, as

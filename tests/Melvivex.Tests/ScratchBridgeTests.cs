@@ -23,22 +23,7 @@ namespace Melvivex.Tests
 
         public RobotFixture()
         {
-            string python = RunPython("-c \"import sys;print(sys.executable)\"");
-            string script = Path.GetFullPath(Path.Combine(TestFiles.BinFolder, "../../../../../stubs/robot/robot.py"));
-            ProcessStartInfo info = new ProcessStartInfo(python, "\"" + script + "\" --usb --port COM7 --dir \"" + Folder + "\"");
-            info.UseShellExecute = false;
-            info.RedirectStandardInput = true;
-            info.RedirectStandardError = true;
-            info.StandardErrorEncoding = Encoding.UTF8;
-            info.EnvironmentVariables["PYTHONIOENCODING"] = "utf-8";
-            info.EnvironmentVariables.Remove("LD_PRELOAD");
-            _robot = Process.Start(info);
-            _robot.ErrorDataReceived += (s, e) => { lock (_log) { _log.AppendLine(e.Data); } };
-            _robot.BeginErrorReadLine();
-            for (int i = 0; i < 100 && !File.Exists(Path.Combine(Folder, "COM7")); i++)
-            {
-                Thread.Sleep(50);
-            }
+            _robot = TestFiles.StartRobot(Folder, "--usb --port COM7", _log);
 
             MelvivexMain.Instance.Edition = MelvivexMain.MelvivexEdition.Home;
             MelvivexResource.Initialize(Path.Combine(TestFiles.BinFolder, "Skin"));
@@ -54,19 +39,6 @@ namespace Melvivex.Tests
         public void Connect()
         {
             Assert.True(MelvivexMain.Instance.Arduino.Connect(SERIAL_TYPE.USB, Path.Combine(Folder, "COM7"), 115200));
-        }
-
-        private static string RunPython(string args)
-        {
-            ProcessStartInfo info = new ProcessStartInfo("python3", args);
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            using (Process p = Process.Start(info))
-            {
-                string output = p.StandardOutput.ReadToEnd().Trim();
-                p.WaitForExit();
-                return output;
-            }
         }
 
         /// <summary>

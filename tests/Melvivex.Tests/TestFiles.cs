@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
 
 namespace Melvivex.Tests
 {
@@ -48,5 +51,46 @@ namespace Melvivex.Tests
                 return reader.ReadToEnd();
             }
         }
-    }
+    
+        /// <summary>
+        /// Starts the robot stand-in (stubs/robot/robot.py) with its serial link in folder and its
+        /// log lines going to log, and waits until it is up. python3 may be a shim, so the
+        /// interpreter itself is started and Kill ends the robot.
+        /// </summary>
+        public static Process StartRobot(string folder, string options, StringBuilder log)
+        {
+            ProcessStartInfo query = new ProcessStartInfo("python3", "-c \"import sys;print(sys.executable)\"");
+            query.UseShellExecute = false;
+            query.RedirectStandardOutput = true;
+            string python;
+            using (Process p = Process.Start(query))
+            {
+                python = p.StandardOutput.ReadToEnd().Trim();
+                p.WaitForExit();
+            }
+            string script = Path.GetFullPath(Path.Combine(BinFolder, "../../../../../stubs/robot/robot.py"));
+            ProcessStartInfo info = new ProcessStartInfo(python, "\"" + script + "\" --dir \"" + folder + "\" " + options);
+            info.UseShellExecute = false;
+            info.RedirectStandardInput = true;
+            info.RedirectStandardError = true;
+            info.StandardErrorEncoding = Encoding.UTF8;
+            info.EnvironmentVariables["PYTHONIOENCODING"] = "utf-8";
+            info.EnvironmentVariables.Remove("LD_PRELOAD");
+            Process robot = Process.Start(info);
+            robot.ErrorDataReceived += (s, e) => { lock (log) { log.AppendLine(e.Data); } };
+            robot.BeginErrorReadLine();
+            for (int i = 0; i < 100; i++)
+            {
+                lock (log)
+                {
+                    if (log.ToString().Contains("pid"))
+                    {
+                        break;
+                    }
+                }
+                Thread.Sleep(50);
+            }
+            return robot;
+        }
+}
 }

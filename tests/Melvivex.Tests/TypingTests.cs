@@ -279,7 +279,7 @@ namespace Melvivex.Tests
         [Fact]
         public void StartingALessonRunsScratchWithTheAssistantAndTheBridgeUntilScratchCloses()
         {
-            StartRobot();
+            _robot = TestFiles.StartRobot(_folder, "--usb --port COM3", _robot_log);
             Assert.True(MelvivexMain.Instance.Arduino.Connect(SERIAL_TYPE.USB, Path.Combine(_folder, "COM3"), 115200));
             WriteTypingFolder(Settings("1,1,キーをおそう,ホームポジション,T1_01.sb2"), "T1_01.sb2");
             ShowMain();
@@ -315,38 +315,6 @@ namespace Melvivex.Tests
         private string RobotLog
         {
             get { lock (_robot_log) { return _robot_log.ToString(); } }
-        }
-
-        /// <summary>
-        /// stubs/robot/robot.py as a USB robot, COM3 in the test's folder.
-        /// </summary>
-        private void StartRobot()
-        {
-            // python3 may be a shim: start the interpreter itself, so Kill ends the robot
-            ProcessStartInfo query = new ProcessStartInfo("python3", "-c \"import sys;print(sys.executable)\"");
-            query.UseShellExecute = false;
-            query.RedirectStandardOutput = true;
-            string python;
-            using (Process p = Process.Start(query))
-            {
-                python = p.StandardOutput.ReadToEnd().Trim();
-                p.WaitForExit();
-            }
-            string script = Path.GetFullPath(Path.Combine(TestFiles.BinFolder, "../../../../../stubs/robot/robot.py"));
-            ProcessStartInfo info = new ProcessStartInfo(python, "\"" + script + "\" --usb --port COM3 --dir \"" + _folder + "\"");
-            info.UseShellExecute = false;
-            info.RedirectStandardInput = true;
-            info.RedirectStandardError = true;
-            info.StandardErrorEncoding = Encoding.UTF8;
-            info.EnvironmentVariables["PYTHONIOENCODING"] = "utf-8";
-            info.EnvironmentVariables.Remove("LD_PRELOAD");
-            _robot = Process.Start(info);
-            _robot.ErrorDataReceived += (s, e) => { lock (_robot_log) { _robot_log.AppendLine(e.Data); } };
-            _robot.BeginErrorReadLine();
-            for (int i = 0; i < 100 && !File.Exists(Path.Combine(_folder, "COM3")); i++)
-            {
-                Thread.Sleep(50);
-            }
         }
 
         /// <summary>

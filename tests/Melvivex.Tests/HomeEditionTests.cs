@@ -160,6 +160,9 @@ namespace Melvivex.Tests
             using (frmMain main = LoggedInMain())
             {
                 DateTime login = MelvivexMain.Instance.Student.NowLogin;
+                // a session of at least a second: login and logout are kept to the second, and a
+                // logout in the login's own second reads back as no previous session
+                System.Threading.Thread.Sleep(1000);
                 using (DialogAnswerer answers = LogInAnswers("local", "local"))
                 {
                     Call(main, "btLogout_Click", main, EventArgs.Empty);

@@ -31,6 +31,11 @@ namespace AquesTalk
             // 辞書 API のセットアップ
             int err;
             aqKanji2KoeHandle = AqKanji2Koe_Create(AqDicPath, out err);
+            // Without the dictionary there is nothing to convert with.
+            if (aqKanji2KoeHandle == IntPtr.Zero)
+            {
+                throw new InvalidOperationException(string.Format("AqKanji2Koe_Create error {0} ({1})", err, AqDicPath));
+            }
 
             AQKanaConv.Init();
         }
@@ -91,6 +96,11 @@ namespace AquesTalk
             // returned in full.
             StringBuilder koe = new StringBuilder(4096);
             var ret = AqKanji2Koe_Convert(aqKanji2KoeHandle, text, koe);
+            // A failed conversion leaves no reading to return.
+            if (ret != 0)
+            {
+                throw new InvalidOperationException(string.Format("AqKanji2Koe_Convert error {0}", ret));
+            }
 
             string aqkoe = koe.ToString();
 

@@ -207,9 +207,10 @@ namespace HttpUtility
             }
             catch (Exception ex)
             {
-                // Failures are only written to the console, and the caller receives an empty
-                // string.
+                // Failures are written to the console and thrown again, so the caller can tell
+                // them from an empty response.
                 System.Console.WriteLine("{0} url:\"{1}\"", ex.Message, url);
+                throw;
             }
 
             return stRes;

@@ -34,8 +34,11 @@ namespace Melvivex
 				frm.Cursor = System.Windows.Forms.Cursors.Hand;
 				frm.BackgroundImage = bitmap;
 				// Forms take the LockBits path; buttons below use the slower GetPixel path.
-				GraphicsPath gp = CalcControlGraphicsPathFast(bitmap);
-				frm.Region = new System.Drawing.Region(gp);
+				// The region copies the path, which is then released.
+				using (GraphicsPath gp = CalcControlGraphicsPathFast(bitmap))
+				{
+					frm.Region = new System.Drawing.Region(gp);
+				}
 			}
 			//コントロールがボタンの場合
 			else if (control is Button)
@@ -45,8 +48,10 @@ namespace Melvivex
 				btn.Text = "";
 				btn.Cursor = System.Windows.Forms.Cursors.Hand;
 				btn.BackgroundImage = bitmap;
-				GraphicsPath gp = CalcControlGraphicsPath(bitmap);
-				btn.Region = new System.Drawing.Region(gp);
+				using (GraphicsPath gp = CalcControlGraphicsPath(bitmap))
+				{
+					btn.Region = new System.Drawing.Region(gp);
+				}
 			}
 		}
 

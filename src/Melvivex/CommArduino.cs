@@ -332,9 +332,9 @@ namespace Melvivex
 		/// <returns></returns>
 		public bool Disconnect()
 		{
-			if (this._Com != null)
+			lock (this._lockobj)
 			{
-				lock (this._lockobj)
+				if (this._Com != null)
 				{
 					Program.InfoLog("Disconnect", "[Disconnect]--");
 					this._ComClose();
@@ -483,17 +483,19 @@ namespace Melvivex
 		/// </summary>
 		private void _com_DataReceived(object sender, SerialDataReceivedEventArgs e)
 		{
-			if (this._Com == null)
+			// A disconnect on another thread may null _Com at any time, so the checks use one copy.
+			SerialUtility.SafeSerialPort com = this._Com;
+			if (com == null)
 			{
 				return;
 			}
 
-			if (!this._Com.IsOpen)
+			if (!com.IsOpen)
 			{
 				return;
 			}
 
-			if (this._Com.BytesToRead <= 0)
+			if (com.BytesToRead <= 0)
 			{
 				return;
 			}

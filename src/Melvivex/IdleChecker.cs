@@ -162,6 +162,8 @@ namespace Melvivex
                 return false;
             }
 
+            // Set before the thread runs, so a Dispose right after Start still stops it.
+            this.Checking = true;
             _check_thread.Start();
             return true;
         }
@@ -174,7 +176,8 @@ namespace Melvivex
 
             //「Thread.Sleep()」を使っているので念のため余分に待つ
             Thread.Sleep(this.WaitTimeMs * 2);
-            if (_check_thread != null)
+            // An alert handler runs on the checker thread itself, which cannot wait for itself.
+            if (_check_thread != null && _check_thread != Thread.CurrentThread)
             {
                 _check_thread.Join();
             }
@@ -187,8 +190,6 @@ namespace Melvivex
         /// </summary>
         private void IdleCheckThread()
         {
-            // Checking becomes true only once the thread runs, so it can still read false just
-            // after Start returns.
             this.Checking = true;
             try
             {
@@ -220,9 +221,13 @@ namespace Melvivex
                 Program.ExceptionLog("IdleCheckThread", ex, "");
             }
 
-            // Handlers must be added again before the next Start.
-            this.OnIdleAlert = null;
-            this.Checking = false;
+            // Handlers must be added again before the next Start. A Start made meanwhile (by the
+            // alert handler) has its own thread, whose handlers and state stay.
+            if (_check_thread == Thread.CurrentThread)
+            {
+                this.OnIdleAlert = null;
+                this.Checking = false;
+            }
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Melvivex
 				return false;
 
 			//透過ウィンドウを作成するようにする。
-			param.ExStyle |= 0x00008000;
+			param.ExStyle |= 0x00080000;
 			//透過しているウィンドウ上に描かれるウィンドウは、透過が有効にならないため
 			//透過しているウィンドウ上に、透過中のウィンドウをおいた場合は重ね合う部分の透過を解除する
 			if ((param.ExStyle & Win32.WS_EX_TRANSPARENT) != 0)

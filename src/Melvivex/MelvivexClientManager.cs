@@ -200,10 +200,16 @@ namespace Melvivex
                     doc = new XmlDocument();
                     // No resolver, so external DTDs and entities are not fetched.
                     doc.XmlResolver = null;
-                    doc.Load(decrypted_file);
-                    // The decrypted copy is deleted right after loading.
-                    if (System.IO.File.Exists(decrypted_file) == true)
-                        System.IO.File.Delete(decrypted_file);
+                    // The decrypted copy is deleted right after loading, even when loading fails.
+                    try
+                    {
+                        doc.Load(decrypted_file);
+                    }
+                    finally
+                    {
+                        if (System.IO.File.Exists(decrypted_file) == true)
+                            System.IO.File.Delete(decrypted_file);
+                    }
                 }
                 else 
                 {
@@ -233,9 +239,15 @@ namespace Melvivex
                         // If Decrypt returns false, the file is loaded as plain XML.
                         if (FileManager.Instance.Decrypt(use_file, "<client-file-key>"))
                         {
-                            doc.Load(decrypted_file);
-                            if (System.IO.File.Exists(decrypted_file) == true)
-                                System.IO.File.Delete(decrypted_file);
+                            try
+                            {
+                                doc.Load(decrypted_file);
+                            }
+                            finally
+                            {
+                                if (System.IO.File.Exists(decrypted_file) == true)
+                                    System.IO.File.Delete(decrypted_file);
+                            }
                         }
                         else
                         {
@@ -251,9 +263,15 @@ namespace Melvivex
                         doc.XmlResolver = null;
                         if (FileManager.Instance.Decrypt(use_file, "<client-file-key>"))
                         {
-                            doc.Load(decrypted_file);
-                            if (System.IO.File.Exists(decrypted_file) == true)
-                                System.IO.File.Delete(decrypted_file);
+                            try
+                            {
+                                doc.Load(decrypted_file);
+                            }
+                            finally
+                            {
+                                if (System.IO.File.Exists(decrypted_file) == true)
+                                    System.IO.File.Delete(decrypted_file);
+                            }
                         }
                         else
                         {

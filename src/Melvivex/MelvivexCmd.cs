@@ -1852,10 +1852,10 @@ namespace Melvivex
                 switch (argcpy[1])
                 {
                     case "左":
-                        arg1 = ConvertParam("左足首", _SvParts3);
+                        arg1 = ConvertParam("左足", _SvParts3);
                         break;
                     default:
-                        arg1 = ConvertParam("右足首", _SvParts3);
+                        arg1 = ConvertParam("右足", _SvParts3);
                         break;
                 }
                 // 角度を求める
@@ -2091,10 +2091,10 @@ namespace Melvivex
                 switch (argcpy[1])
                 {
                     case "左":
-                        arg1 = ConvertParam("左足首", _SvParts3);
+                        arg1 = ConvertParam("左足", _SvParts3);
                         break;
                     default:
-                        arg1 = ConvertParam("右足首", _SvParts3);
+                        arg1 = ConvertParam("右足", _SvParts3);
                         break;
                 }
                 // 角度を求める
@@ -2304,10 +2304,10 @@ namespace Melvivex
                 switch (argcpy[1])
                 {
                     case "左":
-                        arg1 = ConvertParam("左足首", _SvParts3);
+                        arg1 = ConvertParam("左足", _SvParts3);
                         break;
                     default:
-                        arg1 = ConvertParam("右足首", _SvParts3);
+                        arg1 = ConvertParam("右足", _SvParts3);
                         break;
                 }
                 // 角度を求める

@@ -1079,10 +1079,18 @@ namespace Melvivex
                 OnReceiveCommResp(sender, e);
             }
 
-            if (_EvWaitCommand != null)
+            // The sender may time out and dispose the event meanwhile, so one copy is used.
+            AutoResetEvent ev_wait = _EvWaitCommand;
+            if (ev_wait != null)
             {
                 _RespWaitCommand = e;
-                _EvWaitCommand.Set();
+                try
+                {
+                    ev_wait.Set();
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
@@ -1556,7 +1564,7 @@ namespace Melvivex
                 {
                     using (System.IO.StreamWriter sw = new System.IO.StreamWriter(FILE_NAME, false, System.Text.Encoding.UTF8))
                     {
-                        sw.Write(string.Format("{0},{1}\r\n", 1, next_unit_no));
+                        sw.Write(string.Format("{0},{1}\r\n", level, next_unit_no));
                         sw.Close();
                     }
                 }
@@ -1653,6 +1661,11 @@ namespace Melvivex
                                 listStartableInfo.Add(new_startable_info);
                                 break;
                             }
+                        }
+                        // A level without an entry yet gets one.
+                        if (new_startable_info == null)
+                        {
+                            listStartableInfo.Add(new StartableInfo(level, max_unit_no + 1));
                         }
                     }
                     else
@@ -2612,15 +2625,17 @@ namespace Melvivex
         /// <returns></returns>
         public bool CheckRequestComplete(int level, int unit_no)
         {
-            frmTeacherPassword frm = new frmTeacherPassword();
-            string teacher_password = Passwords["teacher"];
-            frm.TeacherPassword.Add(teacher_password);
-            frm.StartPosition = FormStartPosition.CenterScreen;
-            if (frm.ShowDialog() != DialogResult.OK)
+            using (frmTeacherPassword frm = new frmTeacherPassword())
             {
-                return false;
+                string teacher_password = Passwords["teacher"];
+                frm.TeacherPassword.Add(teacher_password);
+                frm.StartPosition = FormStartPosition.CenterScreen;
+                if (frm.ShowDialog() != DialogResult.OK)
+                {
+                    return false;
+                }
+                return true;
             }
-            return true;
         }
 
         /// <summary>

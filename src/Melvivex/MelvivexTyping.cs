@@ -327,8 +327,16 @@ namespace Melvivex
             if (Directory.Exists(TypingRootPath))
                 Utility.FileUtil.DeleteDirectory(TypingRootPath, true);
             // The old typing folder is removed only after the download succeeded, so a failed
-            // download leaves the previous environment in place.
-            Utility.ZipFileWrapper.Extract(RootPath, binary_file);
+            // download leaves the previous environment in place. A failed extraction (already
+            // logged) fails the update.
+            try
+            {
+                Utility.ZipFileWrapper.Extract(RootPath, binary_file);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
 
             // ダウンロードした迅夢環境ファイルを削除する
             if (System.IO.File.Exists(binary_file) == true)

@@ -313,6 +313,8 @@ namespace Melvivex
             ExecCheckButtery();
 
             UpdateBattery = new UpdateBattaryDelegate(OnUpdateBattery);
+            // From here the timer keeps the battery label current while the dialog is shown.
+            tmrInterval.Enabled = true;
             Program.InfoLog("fmRobotStart_Load", "Environment PC:\"v{0}\" MACAddr:\"{1}\" Firm:\"{2}\"", Application.ProductVersion, MelvivexMain.Instance.LastMacAddress, MelvivexMain.Instance.FirmwareVersion);
 
             TopMost = true;

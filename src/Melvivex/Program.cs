@@ -160,8 +160,8 @@ namespace Melvivex
       //cmdファイル内容作成
       StringBuilder sb = new StringBuilder();
       sb.AppendLine("@echo off");
-      // The script path is written unquoted, so a path with spaces splits the argument.
-      sb.AppendLine(string.Format("ftp -s:{0}", script_filename));
+      // The script path is quoted, so a path with spaces stays one argument.
+      sb.AppendLine(string.Format("ftp -s:\"{0}\"", script_filename));
 
       return this.OutputFile(cmd_file_name, sb.ToString());
     }

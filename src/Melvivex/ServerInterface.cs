@@ -566,7 +566,10 @@ namespace Melvivex
             }
 
             //ENDファイル書き込み
-            this.WriteFile(Path.Combine(file_root_dir, file_name_end), file_path, true);
+            if (this.WriteFile(Path.Combine(file_root_dir, file_name_end), file_path, true) == false)
+            {
+                return false;
+            }
 
             //送信するファイルパスリストにBEGINとENDのファイル名はテンポラリから以外を使って格納する
             send_file_list.Add(file_name_begin);
@@ -781,15 +784,16 @@ namespace Melvivex
                 //要求に対する応答のＵＲＬメッセージを返す
 
                 Encoding enc = System.Text.Encoding.UTF8;
-                WebClient wc = new WebClient();
-                wc.Encoding = enc;
-                // post_data is sent as given, so the caller must supply it already form-encoded.
-                // Unlike RequestSSL, an empty reply still returns true.
-                wc.Headers["Content-Type"] = "application/x-www-form-urlencoded";
+                using (WebClient wc = new WebClient())
+                {
+                    wc.Encoding = enc;
+                    // post_data is sent as given, so the caller must supply it already form-encoded.
+                    // Unlike RequestSSL, an empty reply still returns true.
+                    wc.Headers["Content-Type"] = "application/x-www-form-urlencoded";
 
-                string res_str = wc.UploadString(url, post_data);
-                wc.Dispose();
-                response = res_str;
+                    string res_str = wc.UploadString(url, post_data);
+                    response = res_str;
+                }
                 return true;
             }
             catch (Exception ex)

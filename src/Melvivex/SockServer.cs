@@ -40,14 +40,14 @@ namespace Melvivex {
     }
 
     public void StopServer() {
+      _quit = true;
+      // Waiting one polling interval lets ServerThread see _quit, so it accepts no client after
+      // the ones below are closed and before the listener is stopped underneath it.
+      Thread.Sleep(40);
       for (int i=0;  i<myClient.GetLength(0);  i++) {
         if (myClient[i] != null)
           myClient[i].Close();
       }
-      _quit = true;
-      // Waiting one polling interval lets ServerThread see _quit before the listener is stopped
-      // underneath it.
-      Thread.Sleep(40);
       myListener.Stop();
     }
 

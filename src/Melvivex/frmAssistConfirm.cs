@@ -198,20 +198,22 @@ namespace Melvivex
         {
             MelvivexMain.Instance.Arduino.DisconnectEx();
 
-            frmSearchCom frm_search_com = new frmSearchCom();
-            if (frm_search_com.ShowDialog() == DialogResult.OK)
+            using (frmSearchCom frm_search_com = new frmSearchCom())
             {
-                if (!MelvivexMain.Instance.Arduino.Connect(frm_search_com.SerialType,
-                                                         frm_search_com.ComPort,
-                                                         frm_search_com.Baudrate,
-                                                         3))
+                if (frm_search_com.ShowDialog() == DialogResult.OK)
                 {
-                    // A failed Connect is followed by Disconnect before reporting failure.
-                    MelvivexMain.Instance.Arduino.Disconnect();
-                    return false;
-                }
+                    if (!MelvivexMain.Instance.Arduino.Connect(frm_search_com.SerialType,
+                                                             frm_search_com.ComPort,
+                                                             frm_search_com.Baudrate,
+                                                             3))
+                    {
+                        // A failed Connect is followed by Disconnect before reporting failure.
+                        MelvivexMain.Instance.Arduino.Disconnect();
+                        return false;
+                    }
 
-                return true;
+                    return true;
+                }
             }
 
             return false;

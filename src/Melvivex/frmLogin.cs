@@ -140,7 +140,9 @@ namespace Melvivex
 
                 fmConfirm.StartPosition = FormStartPosition.CenterParent;
                 this.Visible = false;
-                if (fmConfirm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                DialogResult confirm_result = fmConfirm.ShowDialog();
+                fmConfirm.Dispose();
+                if (confirm_result != System.Windows.Forms.DialogResult.OK)
                 {
                     UserManager.Instance.LogOut(false);
                     Program.ErrorLog("btOK_Click", "本人確認で「違う」");

@@ -740,7 +740,9 @@ namespace Melvivex
                 else if (!Scratch.CheckExists())
                 {
                     // When no known error code is set and Scratch is not running, the exit handler
-                    // is run directly so the form and link return to their after-exit state.
+                    // is run directly so the form and link return to their after-exit state. No
+                    // session ran, so none of its time is added to the unit.
+                    ProjectFile.Start = DateTime.Now;
                     this.Scratch_Exited(null, null);
                 }
             }

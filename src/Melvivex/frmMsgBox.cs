@@ -300,6 +300,8 @@ namespace Melvivex
             }
 
             Instance = new frmMsgBox();
+            // This call's own box: a later call may replace Instance while this one waits below.
+            frmMsgBox box = Instance;
             Instance.Text = caption;
             Instance.Message = text;
             Instance.MsgBoxButtons = buttons;
@@ -316,20 +318,23 @@ namespace Melvivex
 
             // Loops until ButtonClick sets Visible to false. TopMost is set again on every pass to
             // keep the box above other windows.
-            while (Instance.Visible == true)
+            while (box.Visible == true)
             {
-                Instance.TopMost = true;
+                box.TopMost = true;
                 Application.DoEvents();
             }
 
-            Instance.TopMost = false;
+            box.TopMost = false;
 
             // The result has to be read before Dispose.
-            result = Instance.DialogResult;
+            result = box.DialogResult;
 
-            Instance.Close();
-            Instance.Dispose();
-            Instance = null;
+            box.Close();
+            box.Dispose();
+            if (Instance == box)
+            {
+                Instance = null;
+            }
 
             // The owner is re-enabled and, from here on, left top-most.
             if (owner != null)

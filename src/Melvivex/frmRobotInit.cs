@@ -535,6 +535,13 @@ namespace Melvivex
                     }
                 }
 
+                // Reconnecting runs this again, so earlier subscriptions are removed first.
+                udEdit[i].ValueChanged -= new System.EventHandler(this.NumUpDown_ValueChanged);
+                udEdit[i].Validated -= new System.EventHandler(this.NumUpDown_Validated);
+                udEdit[i].Enter -= new System.EventHandler(this.NumUpDown_Enter);
+                udEdit[i].Leave -= new System.EventHandler(this.NumUpDown_Leave);
+                udEdit[i].MouseUp -= new System.Windows.Forms.MouseEventHandler(this.NumUpDown_MouseUp);
+                udEdit[i].KeyUp -= new System.Windows.Forms.KeyEventHandler(this.NumUpDown_KeyUp);
                 udEdit[i].ValueChanged += new System.EventHandler(this.NumUpDown_ValueChanged);
                 udEdit[i].Validated += new System.EventHandler(this.NumUpDown_Validated);
                 udEdit[i].Tag = moveCmd[i];
@@ -560,7 +567,7 @@ namespace Melvivex
                 }
                 else
                 {
-                    SupportOffsetPulse = false;
+                    SupportOffsetPulse = true;
                 }
 
 
@@ -1540,8 +1547,9 @@ namespace Melvivex
         {
             // Returns the base angle in whole degrees for an editor. numericUpDown7 and
             // numericUpDown6 (servos 2 and 4, the ones the one-foot poses move) use the live angle
-            // from the last #142 read. The others use the saved home angle divided by ten, e.g.
-            // 923 gives 92. An unknown name yields 90.
+            // from the last #142 read. The others use the saved home angle, which tenth-degree
+            // firmware gives in tenths (923 gives 92). An unknown name yields 90.
+            int scale = SupportDecimalPoint ? 10 : 1;
             int nPos = default_val;
             if (name == "numericUpDown7")
             {
@@ -1553,23 +1561,23 @@ namespace Melvivex
             }
             else if (name == "numericUpDown1")
             {
-                nPos = _init_angle[3] / 10;
+                nPos = _init_angle[3] / scale;
             }
             else if (name == "numericUpDown2")
             {
-                nPos = _init_angle[6] / 10;
+                nPos = _init_angle[6] / scale;
             }
             else if (name == "numericUpDown3")
             {
-                nPos = _init_angle[0] / 10;
+                nPos = _init_angle[0] / scale;
             }
             else if (name == "numericUpDown4")
             {
-                nPos = _init_angle[5] / 10;
+                nPos = _init_angle[5] / scale;
             }
             else if (name == "numericUpDown5")
             {
-                nPos = _init_angle[1] / 10;
+                nPos = _init_angle[1] / scale;
             }
             else
             {

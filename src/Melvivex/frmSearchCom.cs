@@ -58,8 +58,11 @@ namespace Melvivex {
 				Program.InfoLog("backgroundWorker_DoWork","接続試行中の呼び出し");
 			}
 			MelvivexMain.Instance.TryConnect= true;
-			SearchPort();
-			MelvivexMain.Instance.TryConnect= false;
+			try {
+				SearchPort();
+			} finally {
+				MelvivexMain.Instance.TryConnect= false;
+			}
 		}
 
 		private void backgroundWorker_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e) {
@@ -67,6 +70,9 @@ namespace Melvivex {
 
 		private void backgroundWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e) {
 			lbInfo.Text = "";
+			if (e.Error != null) {
+				Program.ExceptionLog("backgroundWorker_RunWorkerCompleted", e.Error, "");
+			}
 			// Bluetooth wins when both were found: BLT uses 115200 baud, USB uses 9600.
 			if (string.IsNullOrEmpty(this._ComPortBLT) && string.IsNullOrEmpty(this._ComPortUSB)) {
 				Program.InfoLog("backgroundWorker_RunWorkerCompleted","COMポートサーチ終了(結果:失敗)");

@@ -130,6 +130,8 @@ namespace Melvivex
                 }
                 if (lb != null)
                 {
+                    // The tab stays the same, so the click alone would keep the old list.
+                    RecreateUnitList(this._current_tab);
                     lbTab1_Click(lb, null);
                 }
             }
@@ -347,6 +349,7 @@ namespace Melvivex
         {
             this._TopIndex = 0;
             this._SelectIndex = -1;
+            this.lItemScroll.Value = 0;
 
             ReDrawList();
         }
@@ -684,7 +687,10 @@ namespace Melvivex
 
             MelvivexMain.Instance.CloseScratch();
 
-            OnScratchExited(null, null);
+            if (OnScratchExited != null)
+            {
+                OnScratchExited(null, null);
+            }
 
             // The list is redrawn from the top with no selection.
             UpdateListUnit(this._current_tab);
@@ -697,8 +703,7 @@ namespace Melvivex
 
         private void DispAssist(bool no_com = false)
         {
-            // HideAssist detaches the previous assist's DrawEye handler before a new window is
-            // created.
+            // HideAssist detaches the previous assist's handlers before a new window is created.
             HideAssist();
 
             this.Assist = new frmAssist();
@@ -720,6 +725,7 @@ namespace Melvivex
             if (this.Assist != null)
             {
                 MelvivexMain.Instance.OnDrawEye -= new MelvivexMain.DrawEyeDelegate(this.Assist.DrawEye);
+                OnScratchExited -= new ScratchExitedEventHandler(this.Assist.ScratchExited);
                 this.Assist = null;
             }
 
@@ -853,6 +859,8 @@ namespace Melvivex
                 }
                 else if (!Scratch.CheckExists())
                 {
+                    // No session ran, so none of its time is added to the unit.
+                    ProjectFile.Start = DateTime.Now;
                     Scratch_Exited(null, null);
                 }
             }

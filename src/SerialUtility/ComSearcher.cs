@@ -157,6 +157,11 @@ namespace SerialUtility
         /// </summary>
         public bool Start()
         {
+            // A search still running keeps its worker and results.
+            if (Searching)
+            {
+                return false;
+            }
             // Results from any earlier search are reset before the new run starts.
             _ComPort = string.Empty;
             ComPorts.Clear();
@@ -545,9 +550,7 @@ namespace SerialUtility
         protected void DebugOutWriteLine(string line)
         {
             if (DebugOut) {
-                // Uses the 12-hour hh format with no AM/PM marker, so 01:00 and 13:00 print the
-                // same.
-                System.Console.WriteLine("[DEBUG] {0},{1}", System.DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss.fff"), line);
+                System.Console.WriteLine("[DEBUG] {0},{1}", System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff"), line);
             }
         }
 

@@ -60,9 +60,9 @@ namespace SerialUtility
                 List<string> ret = null;
                 lock (lockObject)
                 {
-                    // Returns the same list object that UpdatePortList clears and refills, not a
-                    // copy.
-                    ret = _port_list;
+                    // A copy, so the caller's list does not change under it while UpdatePortList
+                    // clears and refills the shared one.
+                    ret = (_port_list == null) ? null : new List<string>(_port_list);
                 }
                 return ret;
             }
@@ -171,14 +171,15 @@ namespace SerialUtility
 
                 ManagementObjectCollection moc = null;
                 bool retry;
+                int tries = 0;
                 do
                 {
                     try
                     {
                         retry = false;
 
-                        // The loop only ends once GetInstances returns without throwing, waiting
-                        // 300 ms between tries.
+                        // The loop ends once GetInstances returns without throwing, or after ten
+                        // tries 300 ms apart; then no port is listed.
                         moc = myClass.GetInstances();
                     }
                     catch (Exception exp)
@@ -191,7 +192,12 @@ namespace SerialUtility
                         System.Threading.Thread.Sleep(300);
                     }
                 }
-                while (retry);
+                while (retry && ++tries < 10);
+                if (moc == null)
+                {
+                    myClass.Dispose();
+                    return ret;
+                }
 
                 foreach (ManagementObject mo in moc)
                 {
@@ -223,6 +229,8 @@ namespace SerialUtility
                         }
                     }
                 }
+                moc.Dispose();
+                myClass.Dispose();
             }
             catch (Exception ex)
             {
@@ -255,7 +263,7 @@ namespace SerialUtility
                         // Handlers run on the updating thread while lockObject is held, with a
                         // null sender, and _port_list still holds the previous names during the
                         // call.
-                        OnDecreasedPort.Invoke(null, new ChangePortEventArgs(old_port_name));
+                        OnDecreasedPort?.Invoke(null, new ChangePortEventArgs(old_port_name));
                     }
                 }
                 // 増えたポート
@@ -269,7 +277,7 @@ namespace SerialUtility
                         {
                             // When init is true the new names are still recorded, but neither
                             // event is raised, so the first pass can seed the list silently.
-                            OnAddPort.Invoke(null, new ChangePortEventArgs(new_port_name));
+                            OnAddPort?.Invoke(null, new ChangePortEventArgs(new_port_name));
                         }
 
                         _port_list.Add(new_port_name);

@@ -13,6 +13,7 @@ namespace Updater
 	public class UpdateManager
 	{
 		private AutoResetEvent RespWait;
+		private bool downloadSucceeded;
 		private System.Net.WebClient downloadClient;
 		public string GetVersion(string module_path)
 		{
@@ -45,10 +46,12 @@ namespace Updater
 			{
 				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
 				httpWebRequest.Method = "GET";
-				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
-				string value = streamReader.ReadToEnd();
-				stringBuilder.Append(value);
+				using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+				using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
+				{
+					string value = streamReader.ReadToEnd();
+					stringBuilder.Append(value);
+				}
 			}
 			catch (Exception ex)
 			{
@@ -75,6 +78,7 @@ namespace Updater
 			{
 				Console.WriteLine("ダウンロードが完了しました。");
 			}
+			downloadSucceeded = !e.Cancelled && e.Error == null;
 			if (RespWait != null)
 			{
 				RespWait.Set();
@@ -98,10 +102,12 @@ namespace Updater
 			if (downloadClient == null)
 			{
 				downloadClient = new System.Net.WebClient();
-				RespWait = new AutoResetEvent(false);
 				downloadClient.DownloadProgressChanged += downloadClient_DownloadProgressChanged;
 				downloadClient.DownloadFileCompleted += downloadClient_DownloadFileCompleted;
 			}
+			// The event is disposed after each download, so every download gets a new one.
+			RespWait = new AutoResetEvent(false);
+			downloadSucceeded = false;
 			int millisecondsTimeout = 120000;
 			downloadClient.DownloadFileAsync(address, fullPath);
 			if (!RespWait.WaitOne(millisecondsTimeout))
@@ -118,7 +124,7 @@ namespace Updater
 				RespWait.Dispose();
 				RespWait = null;
 			}
-			return true;
+			return downloadSucceeded;
 		}
 
 		public bool Update(ModuleInfo local, ModuleInfo tmp)

@@ -160,10 +160,11 @@ namespace Utility
 		{
 			string text = Path.Combine(target_folder, target_exe_name);
 			DirectoryInfo directoryInfo = new DirectoryInfo(base_folder);
-			FileInfo[] files = directoryInfo.GetFiles();
+			FileInfo[] files = directoryInfo.GetFiles("*", SearchOption.AllDirectories);
 			foreach (FileInfo fileInfo in files)
 			{
-				string path2 = Path.Combine(target_folder, fileInfo.Name);
+				// Files of subfolders keep their relative path, as DirectoryCopy copies them there.
+				string path2 = Path.Combine(target_folder, fileInfo.FullName.Substring(directoryInfo.FullName.Length).TrimStart(Path.DirectorySeparatorChar));
 				if (File.Exists(path2))
 				{
 					File.Delete(path2);

@@ -12,13 +12,14 @@ namespace Utility
 	{
 		public static bool ArchiveWithPassword(string archive_file_path, string root_path, List<string> target_list, string password)
 		{
+			ZipFile zipFile = null;
 			try
 			{
 				if (File.Exists(archive_file_path))
 				{
 					File.Delete(archive_file_path);
 				}
-				ZipFile zipFile = new ZipFile(Encoding.UTF8);
+				zipFile = new ZipFile(Encoding.UTF8);
 				zipFile.CompressionLevel = CompressionLevel.BestCompression;
 				zipFile.UseZip64WhenSaving = Zip64Option.AsNecessary;
 				zipFile.Password = password;
@@ -57,11 +58,20 @@ namespace Utility
 				Console.WriteLine(ex.Message);
 				return false;
 			}
+			finally
+			{
+				if (zipFile != null)
+				{
+					zipFile.Dispose();
+				}
+			}
 			return true;
 		}
 
 		public static bool ExtractWithPassword(string archive_file_path, string root_path, string password)
 		{
+			// Any entry that fails to extract makes the result false.
+			bool result = true;
 			try
 			{
 				using (ZipFile zipFile = ZipFile.Read(archive_file_path))
@@ -85,10 +95,11 @@ namespace Utility
 						catch (Exception ex)
 						{
 							Console.WriteLine(ex.Message);
+							result = false;
 						}
 					}
 				}
-				return true;
+				return result;
 			}
 			catch (Exception exception)
 			{

@@ -24,6 +24,8 @@ namespace Utility
 
 		private Ping mainPing;
 
+		private object _ping_token;
+
 		public string Host
 		{
 			get
@@ -94,6 +96,11 @@ namespace Utility
 
 		private void PingCompleted(object sender, PingCompletedEventArgs e)
 		{
+			// A ping cancelled by a newer one must not report on the newer one's behalf.
+			if (e.UserState != _ping_token)
+			{
+				return;
+			}
 			if (e.Reply != null)
 			{
 				PingReplyStatus = e.Reply.Status;
@@ -192,7 +199,8 @@ namespace Utility
 				PingOptions options = new PingOptions(PingTTL, PingDontFlagment);
 				byte[] bytes = Encoding.ASCII.GetBytes(PingSendData);
 				int millisecondsTimeout = ReplyTimeoutMs;
-				mainPing.SendAsync(host, millisecondsTimeout, bytes, options, null);
+				_ping_token = new object();
+				mainPing.SendAsync(host, millisecondsTimeout, bytes, options, _ping_token);
 				return true;
 			}
 			catch (Exception ex)

@@ -187,8 +187,8 @@ namespace Utility
 		}
 		public void TransparentFormShow(bool is_show)
 		{
-			// Calls from a thread other than the form's are ignored.
-			if (_form.InvokeRequired) {
+			// Calls after Stop (no form) or from a thread other than the form's are ignored.
+			if (object.ReferenceEquals(_form, null) || _form.InvokeRequired) {
 				return;
 			}
 			if (is_show) {

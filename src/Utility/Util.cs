@@ -65,6 +65,8 @@ namespace Utility {
         /// <param name="target_thread_id">　対象のアプリのメインスレッドID。　</param>
         /// <returns></returns>
         public bool Hook( IntPtr target_thread_id ) {
+            // A hook set by an earlier call is released first, so no handle is lost.
+            Unhook();
             // The delegate is kept in a field so the garbage collector cannot reclaim it while
             // native code still holds the hook pointer; a local would leave the hook calling freed
             // memory.
@@ -92,12 +94,13 @@ namespace Utility {
         /// 未解除だったら解除。
         /// </summary>
         public void Unhook() {
-            // Only a nonzero handle is released. The handle is not cleared afterwards, so a second
-            // call passes the same handle again.
+            // Only a nonzero handle is released, and it is cleared then, so a second call does
+            // nothing.
             if( _hookedWindow != IntPtr.Zero ) {
                 if( !UnhookWindowsHookEx( _hookedWindow ) ) {
                     MessageBox.Show( "UnhookWindowsHookEx Failed." );
                 }
+                _hookedWindow = IntPtr.Zero;
             }
         }
 
@@ -222,6 +225,8 @@ namespace Utility {
                     }
                 }
             }
+            fore_proc.Dispose();
+            my_proc.Dispose();
         }
     }
 
@@ -595,6 +600,8 @@ namespace Utility {
                 return CheckResult.NewerB;
             } else if( ( VerA != null ) && ( VerB == null ) ) {
                 return CheckResult.NewerA;
+            } else if( VerA == null ) {
+                return CheckResult.Same;
             }
             // メンバ比較を行う。
             CheckResult result = CheckResult.None;

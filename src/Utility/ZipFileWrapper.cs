@@ -33,9 +33,8 @@ namespace Utility {
                         if( System.IO.File.Exists( entry ) ) {
                             using( FileStream file_stream = File.Open( entry, FileMode.Open, FileAccess.Read ) ) {
                                 ZipArchiveEntry za_entry = za.CreateEntry( subpath );
-                                // This stores the file's last access time as the entry time, while
-                                // directory entries use their last write time.
-                                za_entry.LastWriteTime = File.GetLastAccessTime( entry );
+                                // Files and directory entries both keep their last write time.
+                                za_entry.LastWriteTime = File.GetLastWriteTime( entry );
                                 using( Stream entry_stream = za_entry.Open() ) {
                                     file_stream.CopyTo( entry_stream );
                                 }
@@ -73,7 +72,7 @@ namespace Utility {
                         if( System.IO.File.Exists( path ) ) {
                             using( FileStream file_stream = File.Open( path, FileMode.Open, FileAccess.Read ) ) {
                                 ZipArchiveEntry za_entry = za.CreateEntry( subpath );
-                                za_entry.LastWriteTime = File.GetLastAccessTime( path );
+                                za_entry.LastWriteTime = File.GetLastWriteTime( path );
                                 using( Stream entry_stream = za_entry.Open() ) {
                                     file_stream.CopyTo( entry_stream );
                                 }
@@ -88,7 +87,7 @@ namespace Utility {
                                 if( System.IO.File.Exists( entry ) ) {
                                     using( FileStream file_stream = File.Open( entry, FileMode.Open, FileAccess.Read ) ) {
                                         ZipArchiveEntry za_entry = za.CreateEntry( subpath2 );
-                                        za_entry.LastWriteTime = File.GetLastAccessTime( entry );
+                                        za_entry.LastWriteTime = File.GetLastWriteTime( entry );
                                         using( Stream entry_stream = za_entry.Open() ) {
                                             file_stream.CopyTo( entry_stream );
                                         }
@@ -175,6 +174,8 @@ namespace Utility {
                         Melvivex.Program.ExceptionLog( "Extract1(InvalidDataException)", ex2, "" );
                     } catch( System.Exception ex3 ) {
                         Melvivex.Program.ExceptionLog( "Extract1(InvalidDataException)", ex3, "" );
+                        // A file that could not be written fails the extraction for the caller.
+                        throw;
                     } finally {
                         // The using block also disposes the stream, so this explicit close runs a
                         // second time on the same object, which FileStream allows.
@@ -186,8 +187,8 @@ namespace Utility {
                 Melvivex.Program.ExceptionLog( "Extract(InvalidDataException)", ex1, "" );
             } catch( System.Exception ex ) {
                 Melvivex.Program.ExceptionLog( "Extract(Exception)", ex, "" );
-                // Unexpected failures from opening the file are logged and thrown again, but
-                // errors raised while reading the archive were already handled by the inner catch.
+                // Failures from opening the file or writing an entry are logged and thrown again;
+                // an archive that cannot be read was already handled by the inner catch.
                 throw ex;
             }
         }

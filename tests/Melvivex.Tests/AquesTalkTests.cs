@@ -22,6 +22,24 @@ namespace Melvivex.Tests
             Assert.Equal("haro-,robottono matchidesu.", output);
         }
 
+        /// <summary>
+        /// Without the aq_dic folder AQWrap cannot be made, and a text too long for the converter
+        /// gives no reading.
+        /// </summary>
+        [Fact]
+        public void MissingDictionaryAndFailedConversionAreErrors()
+        {
+            string app = TestFiles.NewFolder();
+            string output = CallerProgram.Run(app,
+                "try { new AquesTalk.AQWrap(); System.Console.Write(\"made;\"); }" +
+                " catch (System.InvalidOperationException) { System.Console.Write(\"no dictionary;\"); }" +
+                "System.IO.Directory.CreateDirectory(\"aq_dic\");" +
+                "using (AquesTalk.AQWrap aq = new AquesTalk.AQWrap()) {" +
+                " try { System.Console.Write(aq.Convert(new string('a', 5000))); }" +
+                " catch (System.InvalidOperationException) { System.Console.Write(\"no reading\"); } }");
+            Assert.Equal("no dictionary;no reading", output);
+        }
+
         [Theory]
         [InlineData("コンニチワ", "konnnichiwa")]
         [InlineData("がっこう", "gakkou")]

@@ -68,6 +68,32 @@ namespace Melvivex.Tests
         }
 
         /// <summary>
+        /// A box opened while another still waits takes its place: the earlier call returns and
+        /// the new box gets the click.
+        /// </summary>
+        [Fact]
+        public void MessageBoxOpenedOverAnotherTakesItsPlace()
+        {
+            DialogResult inner = DialogResult.None;
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 50;
+                timer.Tick += (sender, e) =>
+                {
+                    timer.Stop();
+                    using (ClickWhenShown<frmMsgBox>("exButton2"))
+                    {
+                        inner = Program.ShowMessageBox(null, "2", "確認", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                    }
+                };
+                timer.Start();
+                Program.ShowMessageBox(null, "1", "確認", MessageBoxButtons.OK, MessageBoxIcon.Question);
+            }
+            Assert.Equal(DialogResult.Cancel, inner);
+            Assert.Null(frmMsgBox.Instance);
+        }
+
+        /// <summary>
         /// The auto-save notice shows its message under its own title.
         /// </summary>
         [Fact]

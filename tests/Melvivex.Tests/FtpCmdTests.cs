@@ -27,21 +27,22 @@ namespace Melvivex.Tests
         }
 
         /// <summary>
-        /// The batch file runs the FTP client on the script, and the script logs in, changes
-        /// folders and puts the files, first and last file around the others.
+        /// The batch file runs the FTP client on the script (its path quoted, as it may hold a
+        /// space), and the script logs in, changes folders and puts the files, first and last
+        /// file around the others.
         /// </summary>
         [Fact]
         public void BatchAndPutScriptHoldTheTransferLines()
         {
             string folder = TestFiles.NewFolder();
             string cmd_file = Path.Combine(folder, "ftp.cmd");
-            string script_file = Path.Combine(folder, "ftp.txt");
+            string script_file = Path.Combine(folder, "ftp script.txt");
             FtpCmd ftp = NewFtpCmd();
 
             Assert.True(ftp.CreateCommandFile(cmd_file, script_file));
             Assert.True(ftp.CreateScriptFile(FtpCmd.FileTransferType.Put, script_file));
 
-            Assert.Equal("@echo off\nftp -s:" + script_file + "\n", Read(cmd_file).Replace("\r\n", "\n"));
+            Assert.Equal("@echo off\nftp -s:\"" + script_file + "\"\n", Read(cmd_file).Replace("\r\n", "\n"));
             Assert.Equal(new[] { "open 127.0.0.1", "user", "pass", "", @"lcd C:\Melvivex\data", "cd /upload", "",
                 "put first.txt", "put a.sb2", "put b.sb2", "put last.txt", "", "bye", "" },
                 Read(script_file).Replace("\r\n", "\n").Split('\n'));

@@ -41,5 +41,36 @@ namespace Melvivex.Tests
             Assert.False(fired);
             Assert.False(idle_checker.Checking);
         }
+
+        /// <summary>
+        /// The alert handler (on the checker thread) may stop the checker, or watch again with
+        /// new handlers and Start.
+        /// </summary>
+        [Fact]
+        public void AlertHandlerCanStopOrRestartTheChecker()
+        {
+            IdleChecker stopped = new IdleChecker();
+            using (ManualResetEvent returned = new ManualResetEvent(false))
+            {
+                stopped.OnIdleAlert += (sender, e) => { stopped.Stop(); returned.Set(); };
+                stopped.WaitTimeMs = 20;
+                stopped.AlertTimeSeconds = 0.1;
+                stopped.Start();
+                Assert.True(returned.WaitOne(3000));
+            }
+
+            IdleChecker restarted = new IdleChecker();
+            using (ManualResetEvent second = new ManualResetEvent(false))
+            {
+                IdleChecker.IdleAlertDelegate again = (sender, e) => second.Set();
+                IdleChecker.IdleAlertDelegate first = null;
+                first = (sender, e) => { restarted.OnIdleAlert -= first; restarted.OnIdleAlert += again; restarted.Start(); };
+                restarted.OnIdleAlert += first;
+                restarted.WaitTimeMs = 20;
+                restarted.AlertTimeSeconds = 0.1;
+                restarted.Start();
+                Assert.True(second.WaitOne(3000));
+            }
+        }
     }
 }

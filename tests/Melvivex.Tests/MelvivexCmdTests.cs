@@ -34,6 +34,7 @@ namespace Melvivex.Tests
         [InlineData("QUM2_MOTORFACE|1|ひだり|30", "#132,3,120\r")]
         [InlineData("QUM2_MOTORINIT|1|すべて", "#136,000,090,090,090,090,090,180\r")]
         [InlineData("Qum3_MotorTime|1|左うで|2", "#133,6,2000\r")]
+        [InlineData("Qum3_MotorAnkleRel|1|左|右|30|1", "#152,4,+030,1000\r")]
         [InlineData("QUM_DANCE|1|2", "")]
         public void ConvertTurnsBlocksIntoSerialCommands(string request, string serial)
         {

@@ -335,6 +335,80 @@ namespace Melvivex.Tests
         }
 
         /// <summary>
+        /// The settings window follows the firmware: from 2.01.07 on it shows and reads the offset
+        /// pulses (#811); before 1.20 an edit moves the joint in whole degrees (#132) from the
+        /// saved home angle.
+        /// </summary>
+        [Theory]
+        [InlineData("2.01.07", "#810,0,0925", true)]
+        [InlineData("1.10", "#132,0,092", false)]
+        public void SettingsWindowFollowsTheFirmware(string firmware, string move, bool offset_pulses)
+        {
+            StartRobot("--firmware " + firmware);
+            Connect();
+            NewMainWindow();
+            bool shown = !offset_pulses;
+            using (DialogAnswerer answerer = new DialogAnswerer().Answer(DialogResult.OK))
+            using (frmRobotInit frm = new frmRobotInit())
+            {
+                answerer.Always<frmRobotInit>(form =>
+                {
+                    shown = DialogAnswerer.Field<Control>(form, "ntbOffsetPulse1").Visible;
+                    NumericUpDown editor = DialogAnswerer.Field<NumericUpDown>(form, "numericUpDown3");
+                    editor.Value = 2.5M;
+                    CallPrivate(form, "MoveAction", editor);
+                    DialogAnswerer.Click(form, "bnExit");
+                });
+                frm.ShiftPressed = true;
+                frm.ShowDialog();
+            }
+
+            Assert.Equal(offset_pulses, shown);
+            Assert.Equal(offset_pulses, RobotLog.Contains("<- #811"));
+            Assert.Contains("<- " + move, RobotLog);
+        }
+
+        /// <summary>
+        /// A port search refuses a second start while it runs, and finds the robot's adapter.
+        /// </summary>
+        [Fact]
+        public void PortSearchRunsOneSearchAtATime()
+        {
+            StartRobot();
+            SerialUtility.ComSearcher searcher = new SerialUtility.ComSearcher();
+            searcher.ContainsKey = "USB";
+            searcher.SerialObject = new RN4020Comm.RN4020SerialObject(115200);
+            searcher.Mode = SerialUtility.ComSearcher.SearchMode.Search;
+
+            Assert.True(searcher.Start());
+            Assert.False(searcher.Start());
+            for (int i = 0; i < 200 && searcher.Searching; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(searcher.Found);
+            Assert.Equal("COM3", searcher.ComPort);
+            Assert.Equal(1, Lines(RobotLog, "<- GDH"));
+        }
+
+        /// <summary>
+        /// The port watcher updates with no handler subscribed, and the list it handed out before
+        /// stays as it was.
+        /// </summary>
+        [Fact]
+        public void PortWatcherUpdatesWithoutHandlers()
+        {
+            SerialUtility.SerialPortDetector detector = new SerialUtility.SerialPortDetector();
+            DialogAnswerer.Field<System.Collections.Generic.List<string>>(detector, "_port_list").Add("COM99");
+            System.Collections.Generic.List<string> before = detector.PortList;
+
+            detector.Update();
+
+            Assert.DoesNotContain("COM99", detector.PortList);
+            Assert.Contains("COM99", before);
+        }
+
+        /// <summary>
         /// The main window's poll shows the battery in its label; the switch-off dialog and closing
         /// the window (DisconnectAndTerm) close the link.
         /// </summary>

@@ -346,6 +346,39 @@ namespace Melvivex.Tests
             Assert.Equal(new[] { true, false, false }, student.ThemeStatusList.Select(t => t.Passed));
         }
 
+        /// <summary>
+        /// Passing a unit of a sequential level that the progress file does not list yet opens
+        /// the level's next unit.
+        /// </summary>
+        [Fact]
+        public void PassingTheFirstUnitOfANewLevelOpensItsNextUnit()
+        {
+            MelvivexMain.Instance.UnitManageByLevel.Clear();
+            MelvivexMain.Instance.UnitManageByLevel.AddRange(new[] { MelvivexMain.UnitManagementMethodType.Sequential, MelvivexMain.UnitManagementMethodType.Sequential });
+            LocalStudentInfo student = new LocalStudentInfo("pupil1", "pass1", "", "");
+            student.ThemeStatusList.Add(new ThemeStatus(2, 0));
+            student.SetThemeStatus(2, 0, 100);
+            MelvivexMain.Instance.CurrentLocalStudentInfo = student;
+            Directory.CreateDirectory(MelvivexMain.Instance.GetQumenvArchiveFileDir("pupil1"));
+            File.WriteAllText(MelvivexMain.Instance.GetMaxDatFilePath(), "1,0\r\n");
+
+            Assert.True(MelvivexMain.Instance.UpdateStartableProgram(2, 0, true));
+
+            Assert.Equal("1,0\n2,1", File.ReadAllText(MelvivexMain.Instance.GetMaxDatFilePath()).Trim('\uFEFF', '\r', '\n').Replace("\r\n", "\n"));
+        }
+
+        /// <summary>
+        /// A request the server cannot answer is an error, not an empty answer.
+        /// </summary>
+        [Fact]
+        public void ServerRequestThatFailsIsAnError()
+        {
+            using (HttpUtility.SSLRequest request = new HttpUtility.SSLRequest())
+            {
+                Assert.ThrowsAny<System.Net.WebException>(() => request.Request("http://127.0.0.1/nothing.php", string.Empty));
+            }
+        }
+
         [Theory]
         [InlineData("p1,pw,名前,コース,,,教室,小4,2099/12/31,0,0,,,10.0.0.1,2024/04/01,2", PersonType.Facilitator, "2099/12/31")]
         [InlineData("p1,pw,名前,コース,,,教室,小4,2099/12/31,0,0,,,10.0.0.1,2024/04/01", PersonType.Student, "2099/12/31")]

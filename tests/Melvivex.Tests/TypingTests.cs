@@ -310,6 +310,13 @@ namespace Melvivex.Tests
             Assert.Null(FindOpen<Utility.frmTransparentTyping>());
             Assert.Contains("<- #131", RobotLog);
             Assert.Throws<SocketException>(() => Get("/poll"));
+
+            // the next lesson's assistant alone hears of Scratch's exit
+            typeof(frmTypingMain).GetMethod("DispAssist", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(typing, new object[] { false });
+            Assert.Single(Field<Delegate>(typing, "OnScratchExited").GetInvocationList());
+            frmAssist next = typing.Assist;
+            typeof(frmTypingMain).GetMethod("HideAssist", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(typing, null);
+            next.Close();
         }
 
         private string RobotLog

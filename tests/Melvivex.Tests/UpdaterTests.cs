@@ -87,6 +87,52 @@ namespace Melvivex.Tests
             Assert.False(File.Exists(Path.Combine(app, "temp", "Module.exe")));
         }
 
+        /// <summary>
+        /// One manager downloads more than once, and a download the server fails is no success.
+        /// </summary>
+        [Fact]
+        public void DownloadsAgainAndReportsAFailedDownload()
+        {
+            string site = TestFiles.NewFolder();
+            File.WriteAllText(Path.Combine(site, "Module.exe"), "module 1.0.0.1");
+            Updater.UpdateManager manager = new Updater.UpdateManager();
+            Updater.ModuleInfo tmp = new Updater.ModuleInfo("Module.exe");
+            tmp.Path = TestFiles.NewFolder();
+            using (HttpFolder server = new HttpFolder(site))
+            {
+                Updater.ModuleInfo found = new Updater.ModuleInfo("Module.exe");
+                found.Path = server.Url + "Module.exe";
+                Updater.ModuleInfo missing = new Updater.ModuleInfo("Module.exe");
+                missing.Path = server.Url + "Missing.exe";
+                Assert.True(manager.Download(found, tmp));
+                Assert.Equal("module 1.0.0.1", File.ReadAllText(tmp.FullPath));
+                Assert.False(manager.Download(missing, tmp));
+            }
+        }
+
+        /// <summary>
+        /// Run as the update program, the updater copies the downloaded folder over the program's,
+        /// files of subfolders that are there already included.
+        /// </summary>
+        [Fact]
+        public void UpdateProgramReplacesFilesOfSubfolders()
+        {
+            string app = TestFiles.NewFolder();
+            string update = Path.Combine(app, "update");
+            Directory.CreateDirectory(Path.Combine(app, "sub"));
+            Directory.CreateDirectory(Path.Combine(update, "sub"));
+            File.WriteAllText(Path.Combine(app, "sub", "data.txt"), "old");
+            File.WriteAllText(Path.Combine(update, "sub", "data.txt"), "new");
+
+            string output = CallerProgram.Run(app,
+                "Utility.AppUpdater updater = new Utility.AppUpdater();" +
+                "updater.TargetExe = \"Module.exe\"; updater.UpdateExe = \"caller.exe\";" +
+                "updater.LocalPath = \"" + update + "\";" +
+                "System.Console.Write(updater.UpdateProgramProc());");
+            Assert.EndsWith("True", output);
+            Assert.Equal("new", File.ReadAllText(Path.Combine(app, "sub", "data.txt")));
+        }
+
         [Theory]
         [InlineData("1.0.0.0", "1.0.0.1", VersionCheck.CheckResult.NewerB)]
         [InlineData("1.2.3.4", "1.10.0.0", VersionCheck.CheckResult.NewerB)]
@@ -101,6 +147,12 @@ namespace Melvivex.Tests
         {
             Assert.Equal(result, new VersionCheck(a, b).Check());
             Assert.Equal(result == VersionCheck.CheckResult.NewerB, new Updater.UpdateManager().CheckVersion(a, b));
+        }
+
+        [Fact]
+        public void VersionCheckWithoutVersionsIsSame()
+        {
+            Assert.Equal(VersionCheck.CheckResult.Same, new VersionCheck().Check());
         }
     }
 }

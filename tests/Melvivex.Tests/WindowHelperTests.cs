@@ -66,6 +66,9 @@ namespace Melvivex.Tests
                 Assert.Equal(Color.White, layered.TransparencyKey);
                 Assert.Equal(FormBorderStyle.None, layered.FormBorderStyle);
                 Assert.True(LayeredWindow.UpdateFormDisplay(layered, layered.BackgroundImage, 128));
+                CreateParams create_params = new CreateParams();
+                Assert.True(LayeredWindow.SetCreateParams(ref create_params));
+                Assert.Equal(0x00080000, create_params.ExStyle & 0x00080000);   // WS_EX_LAYERED
             }
         }
 
@@ -102,6 +105,9 @@ namespace Melvivex.Tests
                 Assert.Equal(new Rectangle(0, 0, Screen.PrimaryScreen.WorkingArea.Width, 51), bar.Bounds);
                 manager.Enabled = false;
                 Assert.Empty(Application.OpenForms.OfType<frmTransparent>());
+                // A late activation message after the bar closed does nothing.
+                manager.TransparentFormShow(true);
+                manager.TransparentFormShow(false);
             }
 
             HookMethods hooks = new HookMethods();

@@ -438,6 +438,7 @@ namespace Melvivex.Controls
         {
             if (value == null)
                 return;
+            _UnitNoFont = value;
             lbUnitNo.Font = value;
         }
 

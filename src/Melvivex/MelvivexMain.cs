@@ -1312,7 +1312,7 @@ namespace Melvivex
             int out_diff = out_max - out_min;
             double scale = 0;
             scale = ((double)out_diff) / ((double)input_diff);
-            return (int)(((input) * scale));
+            return (int)(((input - in_min) * scale)) + out_min;
         }
 
         /// <summary>

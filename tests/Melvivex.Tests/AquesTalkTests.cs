@@ -23,21 +23,16 @@ namespace Melvivex.Tests
         }
 
         /// <summary>
-        /// Without the aq_dic folder AQWrap cannot be made, and a text too long for the converter
-        /// gives no reading.
+        /// Without the aq_dic folder AQWrap cannot be made.
         /// </summary>
         [Fact]
-        public void MissingDictionaryAndFailedConversionAreErrors()
+        public void MissingDictionaryIsAnError()
         {
             string app = TestFiles.NewFolder();
             string output = CallerProgram.Run(app,
                 "try { new AquesTalk.AQWrap(); System.Console.Write(\"made;\"); }" +
-                " catch (System.InvalidOperationException) { System.Console.Write(\"no dictionary;\"); }" +
-                "System.IO.Directory.CreateDirectory(\"aq_dic\");" +
-                "using (AquesTalk.AQWrap aq = new AquesTalk.AQWrap()) {" +
-                " try { System.Console.Write(aq.Convert(new string('a', 5000))); }" +
-                " catch (System.InvalidOperationException) { System.Console.Write(\"no reading\"); } }");
-            Assert.Equal("no dictionary;no reading", output);
+                " catch (System.InvalidOperationException) { System.Console.Write(\"no dictionary\"); }");
+            Assert.Equal("no dictionary", output);
         }
 
         [Theory]

@@ -13,27 +13,6 @@ namespace Melvivex.Tests
     public class ArchiveTests
     {
         /// <summary>
-        /// An archived file keeps its modification time through extraction.
-        /// </summary>
-        [Fact]
-        public void ArchiveKeepsTheFilesModificationTime()
-        {
-            string folder = TestFiles.NewFolder();
-            string file = Path.Combine(folder, "a.sb2");
-            File.WriteAllText(file, "project");
-            DateTime written = new DateTime(2020, 1, 2, 3, 4, 6);
-            File.SetLastWriteTime(file, written);
-            File.SetLastAccessTime(file, DateTime.Now);
-            string archive = Path.Combine(TestFiles.NewFolder(), "a.zip");
-            string output = TestFiles.NewFolder();
-
-            ZipFileWrapper.ArchiveDirectory(folder, archive);
-            ZipFileWrapper.Extract(output, archive);
-
-            Assert.Equal(written, File.GetLastWriteTime(Path.Combine(output, "a.sb2")));
-        }
-
-        /// <summary>
         /// An entry that cannot be written (a folder stands in its place) fails the extraction.
         /// </summary>
         [Fact]

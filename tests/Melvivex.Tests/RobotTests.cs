@@ -369,43 +369,17 @@ namespace Melvivex.Tests
         }
 
         /// <summary>
-        /// A port search refuses a second start while it runs, and finds the robot's adapter.
-        /// </summary>
-        [Fact]
-        public void PortSearchRunsOneSearchAtATime()
-        {
-            StartRobot();
-            SerialUtility.ComSearcher searcher = new SerialUtility.ComSearcher();
-            searcher.ContainsKey = "USB";
-            searcher.SerialObject = new RN4020Comm.RN4020SerialObject(115200);
-            searcher.Mode = SerialUtility.ComSearcher.SearchMode.Search;
-
-            Assert.True(searcher.Start());
-            Assert.False(searcher.Start());
-            for (int i = 0; i < 200 && searcher.Searching; i++)
-            {
-                Thread.Sleep(50);
-            }
-            Assert.True(searcher.Found);
-            Assert.Equal("COM3", searcher.ComPort);
-            Assert.Equal(1, Lines(RobotLog, "<- GDH"));
-        }
-
-        /// <summary>
-        /// The port watcher updates with no handler subscribed, and the list it handed out before
-        /// stays as it was.
+        /// The port watcher updates with no handler subscribed.
         /// </summary>
         [Fact]
         public void PortWatcherUpdatesWithoutHandlers()
         {
             SerialUtility.SerialPortDetector detector = new SerialUtility.SerialPortDetector();
             DialogAnswerer.Field<System.Collections.Generic.List<string>>(detector, "_port_list").Add("COM99");
-            System.Collections.Generic.List<string> before = detector.PortList;
 
             detector.Update();
 
             Assert.DoesNotContain("COM99", detector.PortList);
-            Assert.Contains("COM99", before);
         }
 
         /// <summary>

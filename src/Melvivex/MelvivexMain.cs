@@ -660,7 +660,7 @@ namespace Melvivex
                 int release_time = 500;
                 if(!MicValueReleaseTime)
                 {
-                    release_time = (int)MicReleaseTime;
+                    release_time = MicReleaseTime;
                 }
                 else
                 {
@@ -2505,12 +2505,12 @@ namespace Melvivex
                     if (3 <= url_pathes.Length)
                     {
                         url_pathes[0] = @"file://";
-                        url_pathes[2] = @Instance.LocalHelpPath.Replace('\\', '/');
+                        url_pathes[2] = Instance.LocalHelpPath.Replace('\\', '/');
                     }
                     else
                     {
                         url_request.Append("file:///");
-                        url_request.Append(@Instance.LocalHelpPath.Replace('\\', '/'));
+                        url_request.Append(Instance.LocalHelpPath.Replace('\\', '/'));
                         url_request.Append("/");
                     }
                     foreach (string path in url_pathes)
@@ -2534,7 +2534,7 @@ namespace Melvivex
 					try
                     {
                         frmBrowser frm = (frmBrowser)HelpForm;
-                        WebBrowser2 browser = (WebBrowser2)frm.HiddenBrowser;
+                        WebBrowser2 browser = frm.HiddenBrowser;
                         url = Uri.EscapeUriString(url);
                         Uri newUri = new Uri(url);
                         if (true == newUri.IsFile)

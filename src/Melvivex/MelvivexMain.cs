@@ -2861,7 +2861,7 @@ namespace Melvivex
                         string resp = string.Empty;
                         if (_serial_obj.SendAndWaitResp("GDH\r", null, 1500, ref resp) == true)
                         {
-                            if (12 != resp.Length)
+                            if (RN4020SerialObject.MAC_ADDRESS_LENGTH != resp.Length)
                             {
                                 Console.WriteLine(string.Format("GDH response=\"{0}\"", resp));
 

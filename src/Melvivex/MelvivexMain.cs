@@ -1075,7 +1075,6 @@ namespace Melvivex
         {
             if (OnReceiveCommResp != null)
             {
-                CommReceiveEventArgs evData = new CommReceiveEventArgs();
                 OnReceiveCommResp(sender, e);
             }
 
@@ -2818,10 +2817,7 @@ namespace Melvivex
             {
                 if (device_list.ContainsKey(comport))
                 {
-                    ManagementObject mo = device_list[comport];
-					string fullname = string.Empty;
-                    fullname = comport;
-                    list_ports.Add(fullname);
+                    list_ports.Add(comport);
                 }
             }
             // 先頭がデバイスマネージャで引っかかったもの
@@ -2926,10 +2922,7 @@ namespace Melvivex
             {
                 if (device_list.ContainsKey(comport))
                 {
-                    ManagementObject mo = device_list[comport];
-                    string fullname = string.Empty;
-                    fullname = comport;
-                    list_ports.Add(fullname);
+                    list_ports.Add(comport);
                 }
             }
 

@@ -2094,16 +2094,16 @@ namespace Melvivex
                     _ardionosend = false;
                     return;
                 }
-                bool sended = false;
+                bool not_connected = false;
                 if (TryConnect)
                 {
-                    sended = true;
+                    not_connected = true;
                 }
                 if (Arduino.IsOpen() == false)
                 {
-                    sended = true;
+                    not_connected = true;
                 }
-                if (sended == true)
+                if (not_connected == true)
                 {
                     Reply(client, e.Encode, false, false);
                     Arduino.WaitResponse = false;

@@ -548,7 +548,7 @@ namespace Melvivex
 					//CR削除
 					rData = rData.Replace("\r", "");
 
-					bool isLarge = false;	// this.OnReceiveCommResp に行を渡すときの Skip 指令
+					bool skipRest = false;	// this.OnReceiveCommResp に行を渡すときの Skip 指令
 
 					//
 					// 受信文字列に応じて分岐する
@@ -723,7 +723,7 @@ namespace Melvivex
 					{
 						if (rData.IndexOf("SDH,") >= 0)
 						{
-							isLarge = true;
+							skipRest = true;
 
 							// "SDH," may appear partway through the line. Listeners get the text
 							// from that point on.
@@ -737,7 +737,7 @@ namespace Melvivex
 						}
 						else if (rData == "AOK")
 						{
-							isLarge = true;
+							skipRest = true;
 
 							Program.InfoLog("_com_DataReceived", "rData={0}", rData);
 							if (this.OnReceiveCommResp != null)
@@ -750,7 +750,7 @@ namespace Melvivex
 						else if (rData == "Connected")
 						{
 							// BLT 通信開始時に受け取る
-							isLarge = true;
+							skipRest = true;
 
 							Program.InfoLog("_com_DataReceived", "rData={0}", rData);
 							if (this.OnReceiveCommResp != null)
@@ -763,7 +763,7 @@ namespace Melvivex
 						else if (rData == "Connection End")
 						{
 							// BLT 通信終了時に受け取る
-							isLarge = true;
+							skipRest = true;
 
 							Program.InfoLog("_com_DataReceived", "rData={0}", rData);
 							// Disconnect runs on this thread while the lock is held, and it leaves
@@ -781,7 +781,7 @@ namespace Melvivex
 						}
 						else if (rData == "MLDP")
 						{
-							isLarge = true;
+							skipRest = true;
 
 							Program.InfoLog("_com_DataReceived", "rData={0}", rData);
 							if (this.OnReceiveCommResp != null)
@@ -793,7 +793,7 @@ namespace Melvivex
 						}
 						else if ((rData.IndexOf("E,0,") == 0) || (rData == "K") || (rData == "I"))
 						{
-							isLarge = true;
+							skipRest = true;
 
 							Program.InfoLog("_com_DataReceived", "rData={0}", rData);
 							if (this.OnReceiveCommResp != null)
@@ -806,7 +806,7 @@ namespace Melvivex
 					}
 
 					// Lines handled above end here and never reach the S/E check.
-					if (isLarge)
+					if (skipRest)
 					{
 						// フラグが立っている文字列については、後続の処理を無視する。
 						return;

@@ -371,7 +371,7 @@ namespace Melvivex
                 // Field 1 is the release time and field 2 the mic number. Each is converted or
                 // clamped to its editor's range (level 1..10, number 1..127) before being shown. A
                 // missing or non-numeric field leaves that editor unchanged.
-                string[] str_fields_chk = args.ReceivedData.Split(new char[] { (char)',' });
+                string[] str_fields_chk = args.ReceivedData.Split(new char[] { ',' });
                 if (2 <= str_fields_chk.Length)
                 {
                     decimal mic_release_time = 1;
@@ -670,7 +670,7 @@ namespace Melvivex
             int init_ang = _init_angle[cmd.Code] - 900;
             strSndData[0] = string.Format(cmd.Command[0], nPos * 10 + intIndex - init_ang);
 
-            string[] str_fields = strSndData[0].Split(new char[] { (char)',' });
+            string[] str_fields = strSndData[0].Split(new char[] { ',' });
             int target_no = -1;
             if (int.TryParse(str_fields[1], out target_no))
             {
@@ -1374,7 +1374,7 @@ namespace Melvivex
                 return false;
             }
             //1,42,090,090,090,090,090,090,090
-            string[] fields = args.ReceivedData.Split(new char[] { (char)',' });
+            string[] fields = args.ReceivedData.Split(new char[] { ',' });
             if (fields.Length < 0)
             {
                 return false;
@@ -1661,7 +1661,7 @@ namespace Melvivex
 
             // The servo index is read back from the second comma field of the formatted command,
             // so the #810 and #132 templates must keep the servo number in that position.
-            string[] str_fields = strSndData[0].Split(new char[] { (char)',' });
+            string[] str_fields = strSndData[0].Split(new char[] { ',' });
             int target_no = -1;
             if (int.TryParse(str_fields[1], out target_no))
             {
@@ -1699,7 +1699,7 @@ namespace Melvivex
             // The servo index is parsed from the tag's move template, e.g. "#810,2,{0:D4}" gives
             // 2, and -1 if that field is not a number. Tags are set in CheckFirmwareVersion, so
             // this throws on an editor whose Tag is still null.
-            string[] strSndData = ((DirectCmdObject)((NumericUpDown)sender).Tag).Command[0].Split(new char[] { (char)',' });
+            string[] strSndData = ((DirectCmdObject)((NumericUpDown)sender).Tag).Command[0].Split(new char[] { ',' });
             int target_no = -1;
             if (int.TryParse(strSndData[1], out target_no))
             {

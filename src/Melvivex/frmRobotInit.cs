@@ -95,7 +95,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, bnExit, "NormalBackgroundImage", "exit_nor");
             MelvivexResource.SetControlImageSubKey(this, bnExit, "OverBackgroundImage", "exit_over");
             this.bnExit.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.bnExit, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.bnExit, "BackgroundImage");
             this.bnExit.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.bnExit, "NormalBackgroundImage");
             this.bnExit.OverBackgroundImage =
@@ -105,7 +105,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, bnAll90, "NormalBackgroundImage", "all_90_nor");
             MelvivexResource.SetControlImageSubKey(this, bnAll90, "OverBackgroundImage", "all_90_over");
             this.bnAll90.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.bnAll90, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.bnAll90, "BackgroundImage");
             this.bnAll90.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.bnAll90, "NormalBackgroundImage");
             this.bnAll90.OverBackgroundImage =
@@ -115,7 +115,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnStand, "NormalBackgroundImage", "straight_nor");
             MelvivexResource.SetControlImageSubKey(this, btnStand, "OverBackgroundImage", "straight_over");
             this.btnStand.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnStand, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnStand, "BackgroundImage");
             this.btnStand.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnStand, "NormalBackgroundImage");
             this.btnStand.OverBackgroundImage =
@@ -125,7 +125,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnOneFootRight, "NormalBackgroundImage", "right_nor");
             MelvivexResource.SetControlImageSubKey(this, btnOneFootRight, "OverBackgroundImage", "right_over");
             this.btnOneFootRight.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnOneFootRight, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnOneFootRight, "BackgroundImage");
             this.btnOneFootRight.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnOneFootRight, "NormalBackgroundImage");
             this.btnOneFootRight.OverBackgroundImage =
@@ -135,7 +135,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnOneFootLeft, "NormalBackgroundImage", "left_nor");
             MelvivexResource.SetControlImageSubKey(this, btnOneFootLeft, "OverBackgroundImage", "left_over");
             this.btnOneFootLeft.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnOneFootLeft, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnOneFootLeft, "BackgroundImage");
             this.btnOneFootLeft.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnOneFootLeft, "NormalBackgroundImage");
             this.btnOneFootLeft.OverBackgroundImage =
@@ -145,7 +145,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btReconnect, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btReconnect, "OverBackgroundImage", "initconfirm_play_over");
             this.btReconnect.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btReconnect, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btReconnect, "BackgroundImage");
             this.btReconnect.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btReconnect, "NormalBackgroundImage");
             this.btReconnect.OverBackgroundImage =
@@ -155,7 +155,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnUpdate, "NormalBackgroundImage", "init_update_nor");
             MelvivexResource.SetControlImageSubKey(this, btnUpdate, "OverBackgroundImage", "init_update_over");
             this.btnUpdate.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnUpdate, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnUpdate, "BackgroundImage");
             this.btnUpdate.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnUpdate, "NormalBackgroundImage");
             this.btnUpdate.OverBackgroundImage =
@@ -163,7 +163,7 @@ namespace Melvivex
             this.btnUpdate.Text = string.Empty;
 
             this.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, null);
+                Resource.Manager.Instance.GetImage(this, null);
 
             // Init sizes the client area from BackgroundImage, so it must run after the image is
             // assigned above.

@@ -50,35 +50,35 @@ namespace Melvivex
             //--
             MelvivexResource.SetControlImageKey(this, picLED, "led_nor");
             MelvivexResource.SetControlImageSubKey(this, picLED, "Select", "led_sel");
-            picLED.Image = (Image)Resource.Manager.Instance.GetImage(this, picLED);
+            picLED.Image = Resource.Manager.Instance.GetImage(this, picLED);
 
             MelvivexResource.SetControlImageKey(this, picSOUND, "sound_nor");
             MelvivexResource.SetControlImageSubKey(this, picSOUND, "Select", "sound_sel");
-            picSOUND.Image = (Image)Resource.Manager.Instance.GetImage(this, picSOUND);
+            picSOUND.Image = Resource.Manager.Instance.GetImage(this, picSOUND);
 
             MelvivexResource.SetControlImageKey(this, picVOICE, "voice_nor");
             MelvivexResource.SetControlImageSubKey(this, picVOICE, "Select", "voice_sel");
-            picVOICE.Image = (Image)Resource.Manager.Instance.GetImage(this, picVOICE);
+            picVOICE.Image = Resource.Manager.Instance.GetImage(this, picVOICE);
 
             MelvivexResource.SetControlImageKey(this, picMIC, "mic_nor");
             MelvivexResource.SetControlImageSubKey(this, picMIC, "Select", "mic_sel");
-            picMIC.Image = (Image)Resource.Manager.Instance.GetImage(this, picMIC);
+            picMIC.Image = Resource.Manager.Instance.GetImage(this, picMIC);
 
             MelvivexResource.SetControlImageKey(this, picRIP, "ultra_nor");
             MelvivexResource.SetControlImageSubKey(this, picRIP, "Select", "ultra_sel");
-            picRIP.Image = (Image)Resource.Manager.Instance.GetImage(this, picRIP);
+            picRIP.Image = Resource.Manager.Instance.GetImage(this, picRIP);
 
             MelvivexResource.SetControlImageKey(this, picFACE, "face_nor");
             MelvivexResource.SetControlImageSubKey(this, picFACE, "Select", "face_sel");
-            picFACE.Image = (Image)Resource.Manager.Instance.GetImage(this, picFACE);
+            picFACE.Image = Resource.Manager.Instance.GetImage(this, picFACE);
 
             MelvivexResource.SetControlImageKey(this, picARM, "arm_nor");
             MelvivexResource.SetControlImageSubKey(this, picARM, "Select", "arm_sel");
-            picARM.Image = (Image)Resource.Manager.Instance.GetImage(this, picARM);
+            picARM.Image = Resource.Manager.Instance.GetImage(this, picARM);
 
             MelvivexResource.SetControlImageKey(this, picFOOT, "foot_nor");
             MelvivexResource.SetControlImageSubKey(this, picFOOT, "Select", "foot_sel");
-            picFOOT.Image = (Image)Resource.Manager.Instance.GetImage(this, picFOOT);
+            picFOOT.Image = Resource.Manager.Instance.GetImage(this, picFOOT);
 
             //--
 
@@ -86,100 +86,100 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, Reconnect, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, Reconnect, "OverBackgroundImage", "initconfirm_play_over");
 
-            Reconnect.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, Reconnect, "BackgroundImage");
-            Reconnect.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, Reconnect, "NormalBackgroundImage");
-            Reconnect.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, Reconnect, "OverBackgroundImage");
+            Reconnect.BackgroundImage = Resource.Manager.Instance.GetImage(this, Reconnect, "BackgroundImage");
+            Reconnect.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, Reconnect, "NormalBackgroundImage");
+            Reconnect.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, Reconnect, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btBattery, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btBattery, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btBattery, "OverBackgroundImage", "initconfirm_play_over");
 
-            btBattery.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btBattery, "BackgroundImage");
-            btBattery.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btBattery, "NormalBackgroundImage");
-            btBattery.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btBattery, "OverBackgroundImage");
+            btBattery.BackgroundImage = Resource.Manager.Instance.GetImage(this, btBattery, "BackgroundImage");
+            btBattery.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btBattery, "NormalBackgroundImage");
+            btBattery.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btBattery, "OverBackgroundImage");
 
 
             MelvivexResource.SetControlImageSubKey(this, btALL, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btALL, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btALL, "OverBackgroundImage", "initconfirm_play_over");
 
-            btALL.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btALL, "BackgroundImage");
-            btALL.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btALL, "NormalBackgroundImage");
-            btALL.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btALL, "OverBackgroundImage");
+            btALL.BackgroundImage = Resource.Manager.Instance.GetImage(this, btALL, "BackgroundImage");
+            btALL.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btALL, "NormalBackgroundImage");
+            btALL.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btALL, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btLED, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btLED, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btLED, "OverBackgroundImage", "initconfirm_play_over");
 
-            btLED.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btLED, "BackgroundImage");
-            btLED.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btLED, "NormalBackgroundImage");
-            btLED.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btLED, "OverBackgroundImage");
+            btLED.BackgroundImage = Resource.Manager.Instance.GetImage(this, btLED, "BackgroundImage");
+            btLED.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btLED, "NormalBackgroundImage");
+            btLED.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btLED, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btBACK, "BackgroundImage", "initconfirm_back_nor");
             MelvivexResource.SetControlImageSubKey(this, btBACK, "NormalBackgroundImage", "initconfirm_back_nor");
             MelvivexResource.SetControlImageSubKey(this, btBACK, "OverBackgroundImage", "initconfirm_back_over");
 
-            btBACK.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btBACK, "BackgroundImage");
-            btBACK.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btBACK, "NormalBackgroundImage");
-            btBACK.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btBACK, "OverBackgroundImage");
+            btBACK.BackgroundImage = Resource.Manager.Instance.GetImage(this, btBACK, "BackgroundImage");
+            btBACK.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btBACK, "NormalBackgroundImage");
+            btBACK.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btBACK, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btOK, "BackgroundImage", "initconfirm_ok_nor");
             MelvivexResource.SetControlImageSubKey(this, btOK, "NormalBackgroundImage", "initconfirm_ok_nor");
             MelvivexResource.SetControlImageSubKey(this, btOK, "OverBackgroundImage", "initconfirm_ok_over");
 
-            btOK.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btOK, "BackgroundImage");
-            btOK.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btOK, "NormalBackgroundImage");
-            btOK.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btOK, "OverBackgroundImage");
+            btOK.BackgroundImage = Resource.Manager.Instance.GetImage(this, btOK, "BackgroundImage");
+            btOK.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btOK, "NormalBackgroundImage");
+            btOK.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btOK, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btFOOT, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btFOOT, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btFOOT, "OverBackgroundImage", "initconfirm_play_over");
 
-            btFOOT.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btFOOT, "BackgroundImage");
-            btFOOT.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btFOOT, "NormalBackgroundImage");
-            btFOOT.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btFOOT, "OverBackgroundImage");
+            btFOOT.BackgroundImage = Resource.Manager.Instance.GetImage(this, btFOOT, "BackgroundImage");
+            btFOOT.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btFOOT, "NormalBackgroundImage");
+            btFOOT.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btFOOT, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btSOUND, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btSOUND, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btSOUND, "OverBackgroundImage", "initconfirm_play_over");
 
-            btSOUND.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btSOUND, "BackgroundImage");
-            btSOUND.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btSOUND, "NormalBackgroundImage");
-            btSOUND.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btSOUND, "OverBackgroundImage");
+            btSOUND.BackgroundImage = Resource.Manager.Instance.GetImage(this, btSOUND, "BackgroundImage");
+            btSOUND.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btSOUND, "NormalBackgroundImage");
+            btSOUND.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btSOUND, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btARM, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btARM, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btARM, "OverBackgroundImage", "initconfirm_play_over");
 
-            btARM.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btARM, "BackgroundImage");
-            btARM.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btARM, "NormalBackgroundImage");
-            btARM.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btARM, "OverBackgroundImage");
+            btARM.BackgroundImage = Resource.Manager.Instance.GetImage(this, btARM, "BackgroundImage");
+            btARM.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btARM, "NormalBackgroundImage");
+            btARM.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btARM, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btFACE, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btFACE, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btFACE, "OverBackgroundImage", "initconfirm_play_over");
 
-            btFACE.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btFACE, "BackgroundImage");
-            btFACE.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btFACE, "NormalBackgroundImage");
-            btFACE.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btFACE, "OverBackgroundImage");
+            btFACE.BackgroundImage = Resource.Manager.Instance.GetImage(this, btFACE, "BackgroundImage");
+            btFACE.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btFACE, "NormalBackgroundImage");
+            btFACE.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btFACE, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btMIC, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btMIC, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btMIC, "OverBackgroundImage", "initconfirm_play_over");
 
-            btMIC.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btMIC, "BackgroundImage");
-            btMIC.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btMIC, "NormalBackgroundImage");
-            btMIC.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btMIC, "OverBackgroundImage");
+            btMIC.BackgroundImage = Resource.Manager.Instance.GetImage(this, btMIC, "BackgroundImage");
+            btMIC.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btMIC, "NormalBackgroundImage");
+            btMIC.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btMIC, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btRIP, "BackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btRIP, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btRIP, "OverBackgroundImage", "initconfirm_play_over");
 
-            btRIP.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btRIP, "BackgroundImage");
-            btRIP.NormalBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btRIP, "NormalBackgroundImage");
-            btRIP.OverBackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btRIP, "OverBackgroundImage");
+            btRIP.BackgroundImage = Resource.Manager.Instance.GetImage(this, btRIP, "BackgroundImage");
+            btRIP.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btRIP, "NormalBackgroundImage");
+            btRIP.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btRIP, "OverBackgroundImage");
 
-            this.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this);
+            this.BackgroundImage = Resource.Manager.Instance.GetImage(this);
         }
 
         private void fmRobotStart_Load(object sender, EventArgs e)
@@ -333,7 +333,7 @@ namespace Melvivex
         /// </summary>
         private bool ExecLED()
         {
-            picLED.Image = (Image)Resource.Manager.Instance.GetImage(this, picLED, "Select");
+            picLED.Image = Resource.Manager.Instance.GetImage(this, picLED, "Select");
             // DoEvents forces the "Select" image to paint before the blocking sends below, which
             // run on the UI thread. Without it the highlight would not show until the test had
             // finished.
@@ -368,7 +368,7 @@ namespace Melvivex
                 }
             }
 
-            picLED.Image = (Image)Resource.Manager.Instance.GetImage(this, picLED);
+            picLED.Image = Resource.Manager.Instance.GetImage(this, picLED);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)
@@ -383,7 +383,7 @@ namespace Melvivex
 
         private bool ExecSOUND()
         {
-            picSOUND.Image = (Image)Resource.Manager.Instance.GetImage(this, picSOUND, "Select");
+            picSOUND.Image = Resource.Manager.Instance.GetImage(this, picSOUND, "Select");
             System.Windows.Forms.Application.DoEvents();
             bool ret = true;
             CommReceiveEventArgs e;
@@ -397,7 +397,7 @@ namespace Melvivex
                 }
             }
 
-            picSOUND.Image = (Image)Resource.Manager.Instance.GetImage(this, picSOUND);
+            picSOUND.Image = Resource.Manager.Instance.GetImage(this, picSOUND);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)
@@ -412,7 +412,7 @@ namespace Melvivex
 
         private bool ExecVOICE()
         {
-            picVOICE.Image = (Image)Resource.Manager.Instance.GetImage(this, picVOICE, "Select");
+            picVOICE.Image = Resource.Manager.Instance.GetImage(this, picVOICE, "Select");
             System.Windows.Forms.Application.DoEvents();
             bool ret = true;
             CommReceiveEventArgs e;
@@ -426,7 +426,7 @@ namespace Melvivex
                 }
             }
 
-            picVOICE.Image = (Image)Resource.Manager.Instance.GetImage(this, picVOICE);
+            picVOICE.Image = Resource.Manager.Instance.GetImage(this, picVOICE);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)
@@ -445,7 +445,7 @@ namespace Melvivex
         /// </summary>
         private bool ExecRIP()
         {
-            picRIP.Image = (Image)Resource.Manager.Instance.GetImage(this, picRIP, "Select");
+            picRIP.Image = Resource.Manager.Instance.GetImage(this, picRIP, "Select");
             System.Windows.Forms.Application.DoEvents();
             bool ret = true;
             CommReceiveEventArgs e;
@@ -475,7 +475,7 @@ namespace Melvivex
                 }
             }
 
-            picRIP.Image = (Image)Resource.Manager.Instance.GetImage(this, picRIP);
+            picRIP.Image = Resource.Manager.Instance.GetImage(this, picRIP);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)
@@ -490,7 +490,7 @@ namespace Melvivex
 
         private bool ExecMIC()
         {
-            picMIC.Image = (Image)Resource.Manager.Instance.GetImage(this, picMIC, "Select");
+            picMIC.Image = Resource.Manager.Instance.GetImage(this, picMIC, "Select");
             System.Windows.Forms.Application.DoEvents();
             bool ret = true;
             CommReceiveEventArgs e;
@@ -511,7 +511,7 @@ namespace Melvivex
                 }
             }
 
-            picMIC.Image = (Image)Resource.Manager.Instance.GetImage(this, picMIC);
+            picMIC.Image = Resource.Manager.Instance.GetImage(this, picMIC);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)
@@ -526,7 +526,7 @@ namespace Melvivex
 
         private bool ExecFACE()
         {
-            picFACE.Image = (Image)Resource.Manager.Instance.GetImage(this, picFACE, "Select");
+            picFACE.Image = Resource.Manager.Instance.GetImage(this, picFACE, "Select");
             System.Windows.Forms.Application.DoEvents();
             bool ret = true;
             CommReceiveEventArgs e;
@@ -542,7 +542,7 @@ namespace Melvivex
                 }
             }
 
-            picFACE.Image = (Image)Resource.Manager.Instance.GetImage(this, picFACE);
+            picFACE.Image = Resource.Manager.Instance.GetImage(this, picFACE);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)
@@ -557,7 +557,7 @@ namespace Melvivex
 
         private bool ExecARM()
         {
-            picARM.Image = (Image)Resource.Manager.Instance.GetImage(this, picARM, "Select");
+            picARM.Image = Resource.Manager.Instance.GetImage(this, picARM, "Select");
             System.Windows.Forms.Application.DoEvents();
             bool ret = true;
             CommReceiveEventArgs e;
@@ -573,7 +573,7 @@ namespace Melvivex
                 }
             }
 
-            picARM.Image = (Image)Resource.Manager.Instance.GetImage(this, picARM);
+            picARM.Image = Resource.Manager.Instance.GetImage(this, picARM);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)
@@ -588,7 +588,7 @@ namespace Melvivex
 
         private bool ExecFOOT()
         {
-            picFOOT.Image = (Image)Resource.Manager.Instance.GetImage(this, picFOOT, "Select");
+            picFOOT.Image = Resource.Manager.Instance.GetImage(this, picFOOT, "Select");
             System.Windows.Forms.Application.DoEvents();
             bool ret = true;
             CommReceiveEventArgs e;
@@ -604,7 +604,7 @@ namespace Melvivex
                 }
             }
 
-            picFOOT.Image = (Image)Resource.Manager.Instance.GetImage(this, picFOOT);
+            picFOOT.Image = Resource.Manager.Instance.GetImage(this, picFOOT);
             System.Windows.Forms.Application.DoEvents();
 
             if (ret == false)

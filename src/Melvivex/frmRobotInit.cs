@@ -904,9 +904,9 @@ namespace Melvivex
                 val = 0;
                 if (int.TryParse(ntb.Text, out val))
                 {
-                    if (val < 0)
+                    if (val < _offset_pulse_min)
                     {
-                        val = 0;
+                        val = _offset_pulse_min;
                     }
 
                     if (_offset_pulse_max < val)
@@ -973,9 +973,9 @@ namespace Melvivex
 
                     for (int i = 0; i < _offset_pulse.Length; i++)
                     { // 0 to 200にクリップ
-                        if (_offset_pulse[i] < 0)
+                        if (_offset_pulse[i] < _offset_pulse_min)
                         {
-                            _offset_pulse[i] = 0;
+                            _offset_pulse[i] = _offset_pulse_min;
                         }
                         else if (_offset_pulse_max < _offset_pulse[i])
                         {

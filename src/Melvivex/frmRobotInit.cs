@@ -1415,8 +1415,8 @@ namespace Melvivex
 
                 // After Stand both foot editors are limited to ±15 degrees, but no editor is
                 // enabled here.
-                numericUpDown6.Minimum = (decimal)-15;
-                numericUpDown6.Maximum = (decimal)15;
+                numericUpDown6.Minimum = -_foot_limit_abs;
+                numericUpDown6.Maximum = _foot_limit_abs;
                 numericUpDown7.Minimum = numericUpDown6.Minimum;
                 numericUpDown7.Maximum = numericUpDown6.Maximum;
             }
@@ -1441,8 +1441,8 @@ namespace Melvivex
 
             // Only servo 2's editor is enabled again, limited to ±15 degrees. Changing Minimum or
             // Maximum also pulls a NumericUpDown's Value into the new range.
-            numericUpDown7.Minimum = (decimal)-15;
-            numericUpDown7.Maximum = (decimal)15;
+            numericUpDown7.Minimum = -_foot_limit_abs;
+            numericUpDown7.Maximum = _foot_limit_abs;
 
             UpdateCurrentPosition();
             numericUpDown7.Enabled = true;
@@ -1463,8 +1463,8 @@ namespace Melvivex
             _foot_state = 2;
 
             // Only servo 4's editor is enabled again, limited to ±15 degrees.
-            numericUpDown6.Minimum = (decimal)-15;
-            numericUpDown6.Maximum = (decimal)15;
+            numericUpDown6.Minimum = -_foot_limit_abs;
+            numericUpDown6.Maximum = _foot_limit_abs;
 
             UpdateCurrentPosition();
             numericUpDown6.Enabled = true;

@@ -1017,15 +1017,15 @@ namespace Melvivex
         {
             // The release-time level (1..10) is converted back to the firmware value, and both
             // fields are padded to three digits. #901 is the stored setting sent on save.
-            int val2 = (int)this.nudMicReleaseTime.Value;
+            int release_time_level = (int)this.nudMicReleaseTime.Value;
 
-            int val3 = (int)this.nudMicNum.Value;
+            int mic_num = (int)this.nudMicNum.Value;
             string strSend;
 
-            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(val2);
+            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(release_time_level);
             strSend = String.Format("#901,{0:D3},{1:D3}\r"
                                     , next_release_time
-                                    , val3);
+                                    , mic_num);
 
             CommReceiveEventArgs args;
             MelvivexMain.Instance.ArduinoSend(strSend
@@ -1039,15 +1039,15 @@ namespace Melvivex
         {
             // Sends the same values as SendMicRangeSettings, but with #951. It runs on every
             // release-time change, including the one made while loading.
-            int val2 = (int)this.nudMicReleaseTime.Value;
+            int release_time_level = (int)this.nudMicReleaseTime.Value;
 
-            int val3 = (int)this.nudMicNum.Value;
+            int mic_num = (int)this.nudMicNum.Value;
             string strSend;
 
-            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(val2);
+            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(release_time_level);
             strSend = String.Format("#951,{0:D3},{1:D3}\r"
                                     , next_release_time
-                                    , val3);
+                                    , mic_num);
 
             CommReceiveEventArgs args;
             MelvivexMain.Instance.ArduinoSend(strSend

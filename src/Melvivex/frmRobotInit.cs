@@ -743,9 +743,9 @@ namespace Melvivex
 
             // Both power-on commands are sent even if the first fails. The editors are enabled
             // again only if both were acknowledged and neither reported MOTOR_POWER.OFF.
-            foreach (var f in motorPowerOnCmd.Command)
+            foreach (var cmd in motorPowerOnCmd.Command)
             {
-                if (MelvivexMain.Instance.ArduinoSend(f
+                if (MelvivexMain.Instance.ArduinoSend(cmd
                                                   , 5000
                                                   , out args
                                                   , true
@@ -922,8 +922,8 @@ namespace Melvivex
             setOffsetPulseCmd = new DirectCmdObject();
             setOffsetPulseCmd.Command = new string[1];
 
-            string paiexist_mode = "812";
-            setOffsetPulseCmd.Command[0] = "#" + paiexist_mode + ",{0:D4},{1:D4},{2:D4},{3:D4},{4:D4},{5:D4},{6:D4}\r";
+            string offset_pulse_cmd_no = "812";
+            setOffsetPulseCmd.Command[0] = "#" + offset_pulse_cmd_no + ",{0:D4},{1:D4},{2:D4},{3:D4},{4:D4},{5:D4},{6:D4}\r";
 
             strSend = string.Format(setOffsetPulseCmd.Command[0], ang[0], ang[1], ang[2], ang[3], ang[4], ang[5], ang[6]);
 

@@ -806,7 +806,7 @@ namespace Melvivex
                 MelvivexMain.Instance.SetMotorPowerLimit(610);
                 Program.InfoLog("btOK_Click", "開始画面で通常の開始時の[OK]ボタン押下");
 
-                bool rtValue = ExecInit();
+                ExecInit();
 
                 ExecMotorOff();
             }

@@ -552,7 +552,7 @@ namespace Melvivex
                 udEdit[i].Maximum = _maxValue;
                 udEdit[i].DecimalPlaces = 1;
                 udEdit[i].Increment = (decimal)0.1;
-                udEdit[i].Value = (decimal)0;
+                udEdit[i].Value = 0;
                 udEdit[i].Enabled = false;
                 udEdit[i].Enter += new System.EventHandler(this.NumUpDown_Enter);
                 udEdit[i].Leave += new System.EventHandler(this.NumUpDown_Leave);
@@ -615,7 +615,7 @@ namespace Melvivex
                     }
                     else
                     {
-                        udEdit[i].Value = (decimal)0;
+                        udEdit[i].Value = 0;
                     }
                 }
                 // _adjust is indexed by servo number, taken from the editor's tag rather than from
@@ -655,7 +655,7 @@ namespace Melvivex
                 strSndData[i] = strCmd;
                 i++;
             }
-            int intIndex = (int)(ndCtl.Value * (decimal)10);
+            int intIndex = (int)(ndCtl.Value * 10);
 
             if (_maxValue < intIndex)
             {
@@ -1627,7 +1627,7 @@ namespace Melvivex
                 // Editors hold degrees with one decimal, and tenth-degree mode converts them to
                 // tenths. So 20.0 becomes 200 and is clamped to _maxValue 150, which is 15.0
                 // degrees.
-                intIndex = (int)(ndCtl.Value * (decimal)10);
+                intIndex = (int)(ndCtl.Value * 10);
             }
             else
             {

@@ -95,7 +95,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, bnExit, "NormalBackgroundImage", "exit_nor");
             MelvivexResource.SetControlImageSubKey(this, bnExit, "OverBackgroundImage", "exit_over");
             this.bnExit.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.bnExit, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.bnExit, "BackgroundImage");
             this.bnExit.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.bnExit, "NormalBackgroundImage");
             this.bnExit.OverBackgroundImage =
@@ -105,7 +105,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, bnAll90, "NormalBackgroundImage", "all_90_nor");
             MelvivexResource.SetControlImageSubKey(this, bnAll90, "OverBackgroundImage", "all_90_over");
             this.bnAll90.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.bnAll90, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.bnAll90, "BackgroundImage");
             this.bnAll90.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.bnAll90, "NormalBackgroundImage");
             this.bnAll90.OverBackgroundImage =
@@ -115,7 +115,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnStand, "NormalBackgroundImage", "straight_nor");
             MelvivexResource.SetControlImageSubKey(this, btnStand, "OverBackgroundImage", "straight_over");
             this.btnStand.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnStand, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnStand, "BackgroundImage");
             this.btnStand.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnStand, "NormalBackgroundImage");
             this.btnStand.OverBackgroundImage =
@@ -125,7 +125,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnOneFootRight, "NormalBackgroundImage", "right_nor");
             MelvivexResource.SetControlImageSubKey(this, btnOneFootRight, "OverBackgroundImage", "right_over");
             this.btnOneFootRight.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnOneFootRight, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnOneFootRight, "BackgroundImage");
             this.btnOneFootRight.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnOneFootRight, "NormalBackgroundImage");
             this.btnOneFootRight.OverBackgroundImage =
@@ -135,7 +135,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnOneFootLeft, "NormalBackgroundImage", "left_nor");
             MelvivexResource.SetControlImageSubKey(this, btnOneFootLeft, "OverBackgroundImage", "left_over");
             this.btnOneFootLeft.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnOneFootLeft, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnOneFootLeft, "BackgroundImage");
             this.btnOneFootLeft.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnOneFootLeft, "NormalBackgroundImage");
             this.btnOneFootLeft.OverBackgroundImage =
@@ -145,7 +145,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btReconnect, "NormalBackgroundImage", "initconfirm_play_nor");
             MelvivexResource.SetControlImageSubKey(this, btReconnect, "OverBackgroundImage", "initconfirm_play_over");
             this.btReconnect.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btReconnect, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btReconnect, "BackgroundImage");
             this.btReconnect.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btReconnect, "NormalBackgroundImage");
             this.btReconnect.OverBackgroundImage =
@@ -155,7 +155,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, btnUpdate, "NormalBackgroundImage", "init_update_nor");
             MelvivexResource.SetControlImageSubKey(this, btnUpdate, "OverBackgroundImage", "init_update_over");
             this.btnUpdate.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, this.btnUpdate, "BackgroundImage");
+                Resource.Manager.Instance.GetImage(this, this.btnUpdate, "BackgroundImage");
             this.btnUpdate.NormalBackgroundImage =
                 Resource.Manager.Instance.GetImage(this, this.btnUpdate, "NormalBackgroundImage");
             this.btnUpdate.OverBackgroundImage =
@@ -163,7 +163,7 @@ namespace Melvivex
             this.btnUpdate.Text = string.Empty;
 
             this.BackgroundImage =
-                (Image)Resource.Manager.Instance.GetImage(this, null);
+                Resource.Manager.Instance.GetImage(this, null);
 
             // Init sizes the client area from BackgroundImage, so it must run after the image is
             // assigned above.
@@ -371,7 +371,7 @@ namespace Melvivex
                 // Field 1 is the release time and field 2 the mic number. Each is converted or
                 // clamped to its editor's range (level 1..10, number 1..127) before being shown. A
                 // missing or non-numeric field leaves that editor unchanged.
-                string[] str_fields_chk = args.ReceivedData.Split(new char[] { (char)',' });
+                string[] str_fields_chk = args.ReceivedData.Split(new char[] { ',' });
                 if (2 <= str_fields_chk.Length)
                 {
                     decimal mic_release_time = 1;
@@ -552,7 +552,7 @@ namespace Melvivex
                 udEdit[i].Maximum = _maxValue;
                 udEdit[i].DecimalPlaces = 1;
                 udEdit[i].Increment = (decimal)0.1;
-                udEdit[i].Value = (decimal)0;
+                udEdit[i].Value = 0;
                 udEdit[i].Enabled = false;
                 udEdit[i].Enter += new System.EventHandler(this.NumUpDown_Enter);
                 udEdit[i].Leave += new System.EventHandler(this.NumUpDown_Leave);
@@ -615,7 +615,7 @@ namespace Melvivex
                     }
                     else
                     {
-                        udEdit[i].Value = (decimal)0;
+                        udEdit[i].Value = 0;
                     }
                 }
                 // _adjust is indexed by servo number, taken from the editor's tag rather than from
@@ -655,7 +655,7 @@ namespace Melvivex
                 strSndData[i] = strCmd;
                 i++;
             }
-            int intIndex = (int)(ndCtl.Value * (decimal)10);
+            int intIndex = (int)(ndCtl.Value * 10);
 
             if (_maxValue < intIndex)
             {
@@ -670,7 +670,7 @@ namespace Melvivex
             int init_ang = _init_angle[cmd.Code] - 900;
             strSndData[0] = string.Format(cmd.Command[0], nPos * 10 + intIndex - init_ang);
 
-            string[] str_fields = strSndData[0].Split(new char[] { (char)',' });
+            string[] str_fields = strSndData[0].Split(new char[] { ',' });
             int target_no = -1;
             if (int.TryParse(str_fields[1], out target_no))
             {
@@ -743,9 +743,9 @@ namespace Melvivex
 
             // Both power-on commands are sent even if the first fails. The editors are enabled
             // again only if both were acknowledged and neither reported MOTOR_POWER.OFF.
-            foreach (var f in motorPowerOnCmd.Command)
+            foreach (var cmd in motorPowerOnCmd.Command)
             {
-                if (MelvivexMain.Instance.ArduinoSend(f
+                if (MelvivexMain.Instance.ArduinoSend(cmd
                                                   , 5000
                                                   , out args
                                                   , true
@@ -904,9 +904,9 @@ namespace Melvivex
                 val = 0;
                 if (int.TryParse(ntb.Text, out val))
                 {
-                    if (val < 0)
+                    if (val < _offset_pulse_min)
                     {
-                        val = 0;
+                        val = _offset_pulse_min;
                     }
 
                     if (_offset_pulse_max < val)
@@ -922,8 +922,8 @@ namespace Melvivex
             setOffsetPulseCmd = new DirectCmdObject();
             setOffsetPulseCmd.Command = new string[1];
 
-            string paiexist_mode = "812";
-            setOffsetPulseCmd.Command[0] = "#" + paiexist_mode + ",{0:D4},{1:D4},{2:D4},{3:D4},{4:D4},{5:D4},{6:D4}\r";
+            string offset_pulse_cmd_no = "812";
+            setOffsetPulseCmd.Command[0] = "#" + offset_pulse_cmd_no + ",{0:D4},{1:D4},{2:D4},{3:D4},{4:D4},{5:D4},{6:D4}\r";
 
             strSend = string.Format(setOffsetPulseCmd.Command[0], ang[0], ang[1], ang[2], ang[3], ang[4], ang[5], ang[6]);
 
@@ -973,9 +973,9 @@ namespace Melvivex
 
                     for (int i = 0; i < _offset_pulse.Length; i++)
                     { // 0 to 200にクリップ
-                        if (_offset_pulse[i] < 0)
+                        if (_offset_pulse[i] < _offset_pulse_min)
                         {
-                            _offset_pulse[i] = 0;
+                            _offset_pulse[i] = _offset_pulse_min;
                         }
                         else if (_offset_pulse_max < _offset_pulse[i])
                         {
@@ -1017,15 +1017,15 @@ namespace Melvivex
         {
             // The release-time level (1..10) is converted back to the firmware value, and both
             // fields are padded to three digits. #901 is the stored setting sent on save.
-            int val2 = (int)this.nudMicReleaseTime.Value;
+            int release_time_level = (int)this.nudMicReleaseTime.Value;
 
-            int val3 = (int)this.nudMicNum.Value;
+            int mic_num = (int)this.nudMicNum.Value;
             string strSend;
 
-            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(val2);
+            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(release_time_level);
             strSend = String.Format("#901,{0:D3},{1:D3}\r"
                                     , next_release_time
-                                    , val3);
+                                    , mic_num);
 
             CommReceiveEventArgs args;
             MelvivexMain.Instance.ArduinoSend(strSend
@@ -1039,15 +1039,15 @@ namespace Melvivex
         {
             // Sends the same values as SendMicRangeSettings, but with #951. It runs on every
             // release-time change, including the one made while loading.
-            int val2 = (int)this.nudMicReleaseTime.Value;
+            int release_time_level = (int)this.nudMicReleaseTime.Value;
 
-            int val3 = (int)this.nudMicNum.Value;
+            int mic_num = (int)this.nudMicNum.Value;
             string strSend;
 
-            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(val2);
+            int next_release_time = MelvivexMain.Instance.ConvertMicReleaseTime(release_time_level);
             strSend = String.Format("#951,{0:D3},{1:D3}\r"
                                     , next_release_time
-                                    , val3);
+                                    , mic_num);
 
             CommReceiveEventArgs args;
             MelvivexMain.Instance.ArduinoSend(strSend
@@ -1374,7 +1374,7 @@ namespace Melvivex
                 return false;
             }
             //1,42,090,090,090,090,090,090,090
-            string[] fields = args.ReceivedData.Split(new char[] { (char)',' });
+            string[] fields = args.ReceivedData.Split(new char[] { ',' });
             if (fields.Length < 0)
             {
                 return false;
@@ -1415,8 +1415,8 @@ namespace Melvivex
 
                 // After Stand both foot editors are limited to ±15 degrees, but no editor is
                 // enabled here.
-                numericUpDown6.Minimum = (decimal)-15;
-                numericUpDown6.Maximum = (decimal)15;
+                numericUpDown6.Minimum = -_foot_limit_abs;
+                numericUpDown6.Maximum = _foot_limit_abs;
                 numericUpDown7.Minimum = numericUpDown6.Minimum;
                 numericUpDown7.Maximum = numericUpDown6.Maximum;
             }
@@ -1441,8 +1441,8 @@ namespace Melvivex
 
             // Only servo 2's editor is enabled again, limited to ±15 degrees. Changing Minimum or
             // Maximum also pulls a NumericUpDown's Value into the new range.
-            numericUpDown7.Minimum = (decimal)-15;
-            numericUpDown7.Maximum = (decimal)15;
+            numericUpDown7.Minimum = -_foot_limit_abs;
+            numericUpDown7.Maximum = _foot_limit_abs;
 
             UpdateCurrentPosition();
             numericUpDown7.Enabled = true;
@@ -1463,8 +1463,8 @@ namespace Melvivex
             _foot_state = 2;
 
             // Only servo 4's editor is enabled again, limited to ±15 degrees.
-            numericUpDown6.Minimum = (decimal)-15;
-            numericUpDown6.Maximum = (decimal)15;
+            numericUpDown6.Minimum = -_foot_limit_abs;
+            numericUpDown6.Maximum = _foot_limit_abs;
 
             UpdateCurrentPosition();
             numericUpDown6.Enabled = true;
@@ -1627,7 +1627,7 @@ namespace Melvivex
                 // Editors hold degrees with one decimal, and tenth-degree mode converts them to
                 // tenths. So 20.0 becomes 200 and is clamped to _maxValue 150, which is 15.0
                 // degrees.
-                intIndex = (int)(ndCtl.Value * (decimal)10);
+                intIndex = (int)(ndCtl.Value * 10);
             }
             else
             {
@@ -1661,7 +1661,7 @@ namespace Melvivex
 
             // The servo index is read back from the second comma field of the formatted command,
             // so the #810 and #132 templates must keep the servo number in that position.
-            string[] str_fields = strSndData[0].Split(new char[] { (char)',' });
+            string[] str_fields = strSndData[0].Split(new char[] { ',' });
             int target_no = -1;
             if (int.TryParse(str_fields[1], out target_no))
             {
@@ -1699,7 +1699,7 @@ namespace Melvivex
             // The servo index is parsed from the tag's move template, e.g. "#810,2,{0:D4}" gives
             // 2, and -1 if that field is not a number. Tags are set in CheckFirmwareVersion, so
             // this throws on an editor whose Tag is still null.
-            string[] strSndData = ((DirectCmdObject)((NumericUpDown)sender).Tag).Command[0].Split(new char[] { (char)',' });
+            string[] strSndData = ((DirectCmdObject)((NumericUpDown)sender).Tag).Command[0].Split(new char[] { ',' });
             int target_no = -1;
             if (int.TryParse(strSndData[1], out target_no))
             {

@@ -43,10 +43,10 @@ namespace Melvivex
 		{
 			// A new command has code 0, an empty title and a null Command array, so readers must
 			// check Command for null.
-			Code = (Int32)(0x00);
+			Code = 0x00;
 			Title = "";
 			Command = null;
-			IValue = (Int32)(0);
+			IValue = 0;
 		}
 	}
 }

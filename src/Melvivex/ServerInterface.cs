@@ -536,7 +536,7 @@ namespace Melvivex
         //  成否はbool型の戻り値で返す（trueが成功）
         public bool ArrangeTransFiles(string id, DateTime timestamp, string file_root_dir, List<string> files, ref List<string> send_file_list)
         {
-            string file_path = string.Empty;
+            string file_content = string.Empty;
             string file_name_begin = string.Empty;
             string file_name_end = string.Empty;
 
@@ -544,7 +544,7 @@ namespace Melvivex
             // produce the same marker names, and the later call overwrites the earlier markers.
             string serial = timestamp.ToString("yyyyMMddHHmmss");
             //ファイル内容
-            file_path = this.GetTransFileContent(id, timestamp, files); 
+            file_content = this.GetTransFileContent(id, timestamp, files); 
 
             //送信ファイルリストを初期化
             send_file_list.Clear();
@@ -555,7 +555,7 @@ namespace Melvivex
             }
 
             //BEGINファイル書き込み
-            if (this.WriteFile(Path.Combine(file_root_dir, file_name_begin), file_path, true) == false)
+            if (this.WriteFile(Path.Combine(file_root_dir, file_name_begin), file_content, true) == false)
             {
                 return false;
             }
@@ -566,7 +566,7 @@ namespace Melvivex
             }
 
             //ENDファイル書き込み
-            if (this.WriteFile(Path.Combine(file_root_dir, file_name_end), file_path, true) == false)
+            if (this.WriteFile(Path.Combine(file_root_dir, file_name_end), file_content, true) == false)
             {
                 return false;
             }

@@ -1343,7 +1343,7 @@ namespace Melvivex
 					sr.Close();
 				}
 				string[] split	= response.Replace("\r", "").Split('\n');
-				List<int> split_str = new List<int>();
+				List<int> user_levels = new List<int>();
 				foreach (string m in split)
 				{
 					try
@@ -1365,7 +1365,7 @@ namespace Melvivex
 							if (s[1] != user)
 								continue;
 						}
-						split_str.Add(j);
+						user_levels.Add(j);
 					}
 					catch (Exception ex)
 					{
@@ -1375,7 +1375,7 @@ namespace Melvivex
 				string append = string.Empty;
 				for (i = 1; i <= level_count; i++)
 				{
-					if (!split_str.Contains(i))
+					if (!user_levels.Contains(i))
 					{
 						StringBuilder sb = new StringBuilder();
 						for (n = 0; n <= unit_count; n++)

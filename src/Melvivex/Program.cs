@@ -1,246 +1,165 @@
 using System;
-using System.Collections.Generic;
-using System.Windows.Forms;
+using System.Diagnostics;
 using System.IO;
-using System.Xml.Serialization;
-using System.Text;
-using System.Management;
-using System.Security.Cryptography;
-using Ionic.Zip;
-using System.Data.Sql;
-
+using System.Windows.Forms;
 
 namespace Melvivex
 {
-  public class UserEntry
-  {
-    public string MACAddress
-    {
-      get { return _mac_address; }
-      set { _mac_address = value; }
-    }
-
-    public string MailAddress
-    {
-      get { return _mail_address; }
-      set { _mail_address = value; }
-    }
-
-    private string _mac_address = string.Empty;
-    private string _mail_address = string.Empty;
-
     /// <summary>
-    /// Both fields start as empty strings rather than null.
+    /// アプリケーションのエントリポイントと、ログ・メッセージ表示の共通処理
     /// </summary>
-    public UserEntry()
+    public static class Program
     {
-      this.MACAddress = string.Empty;
-      this.MailAddress = string.Empty;
-    }
-    public UserEntry(string mac_address, string mail_address)
-    {
-      this.MACAddress = mac_address;
-      this.MailAddress = mail_address;
-    }
-  }
-
-  public class FtpCmd
-  {
-    public enum FileTransferType
-    {
-      None = 0,
-      Put = 1,
-      Get = 2,
-      Delete = 3,
-    };
-
-    private string _local_path = string.Empty;
-    private string _remote_path = string.Empty;
-    private string _ftp_server = string.Empty;
-    private string _ftp_user = string.Empty;
-    private string _ftp_password = string.Empty;
-    private List<string> _files = null;
-    private string _first_file = string.Empty;
-    private string _last_file = string.Empty;
-
-    public string LocalPath
-    {
-      get { return _local_path; }
-      set { _local_path = value; }
-    }
-    public string RemotePath
-    {
-      get { return _remote_path; }
-      set { _remote_path = value; }
-    }
-    public string FtpServer
-    {
-      get { return _ftp_server; }
-      set { _ftp_server = value; }
-    }
-    public string FtpUser
-    {
-      get { return _ftp_user; }
-      set { _ftp_user = value; }
-    }
-    public string FtpPassword
-    {
-      get { return _ftp_password; }
-      set { _ftp_password = value; }
-    }
-    public List<string> Files
-    {
-      get
-      {
-        // Created on first access, so Files never returns null.
-        if ( _files == null )
+        /// <summary>
+        /// ユーザーのローカルアプリケーションデータフォルダ
+        /// </summary>
+        public static string LocalAppDataRoot
         {
-          _files = new List<string>();
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Melvivex"); }
         }
 
-        return _files;
-      }
-    }
-    public string FirstFile
-    {
-      get { return _first_file; }
-      set { _first_file = value; }
-    }
-    public string LastFile
-    {
-      get { return _last_file; }
-      set { _last_file = value; }
-    }
-
-    public FtpCmd()
-    {
-    }
-
-    /// <summary>
-    /// テキストファイルを出力する
-    /// </summary>
-    /// <param name="file_name"></param>
-    /// <param name="file_data"></param>
-    /// <returns></returns>
-    public bool OutputFile(string file_name, string file_data)
-    {
-      try
-      {
-        // Both the batch file and the script are written as Shift-JIS text, overwriting any
-        // existing file.
-        Encoding enc = Encoding.GetEncoding("shift_jis");
-        using (StreamWriter sw = new StreamWriter(file_name, false, enc))
+        /// <summary>
+        /// ログの出力先の親フォルダ(MelvivexMain.LogPath はこの下の"Log")
+        /// </summary>
+        public static string LocalLogRoot
         {
-          sw.Write(file_data);
-          sw.Close();
+            get { return LocalAppDataRoot; }
         }
-      }
-      catch (Exception ex)
-      {
-        Program.ExceptionLog("OutputFile", ex, "");
-        return false;
-      }
-      return true;
+
+        /// <summary>
+        /// アプリケーションのメイン エントリ ポイント
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            ProcessDuplicateChecker.MutexName = "Melvivex";
+            if (!ProcessDuplicateChecker.CheckDuplicate())
+            {
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                Run();
+                //アプリリリース時の終了の最後に必ずRelaseメソッド呼び出して終了させる
+                ProcessDuplicateChecker.Release();
+            }
+        }
+
+        private static void Run()
+        {
+            Properties.Settings settings = Properties.Settings.Default;
+            MelvivexMain.Instance.Edition = (MelvivexMain.MelvivexEdition)settings.Edition;
+            MelvivexMain.Instance.LevelManageMethod = (MelvivexMain.LevelManagementMethodType)settings.LevelManageMethod;
+            MelvivexMain.Instance.DemoProgress = settings.DemoProgress;
+            MelvivexMain.Instance.UseCheckTeacher = settings.UseCheckTeacher;
+            MelvivexMain.Instance.UseCheckGrammar = settings.UseCheckGrammar;
+            MelvivexMain.Instance.LocalHelp = settings.LocalHelp;
+            MelvivexMain.Instance.LocalHelpPath = Path.Combine(Application.StartupPath, settings.LocalHelpPath);
+
+            Directory.CreateDirectory(LocalAppDataRoot);
+            Log.Start(MelvivexMain.Instance.LogPath);
+            InfoLog("Main", "Program started. Edition={0}", MelvivexMain.Instance.Edition);
+            try
+            {
+                if (!MelvivexResource.Initialize(Path.Combine(Application.StartupPath, "Skin")))
+                {
+                    ErrorLog("Main", "スキンの読み込みに失敗しました");
+                    return;
+                }
+                if (!MelvivexClientManager.Instance.Read(Path.Combine(LocalAppDataRoot, "client.enc")))
+                {
+                    ShowWarning(null, "顧客情報ファイルが読み込めませんでした。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return;
+                }
+                if (!MelvivexMain.Instance.Initialize())
+                {
+                    ErrorLog("Main", "初期化に失敗しました");
+                    return;
+                }
+                frmSplash.ShowSplash(MelvivexClientManager.Instance.ClientName);
+                Application.Run(new frmMain());
+                MelvivexMain.Instance.Dispose();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLog("Main", ex);
+            }
+            finally
+            {
+                InfoLog("Main", "Program ended.");
+                Log.Stop();
+            }
+        }
+
+        #region ログ
+        private static void WriteLog(string level, string method, string format, object[] args)
+        {
+            string message = (args == null || args.Length == 0) ? format : string.Format(format, args);
+            Log.Write(string.Format("{0} [{1}] {2}: {3}", DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.fff"), level, method, message));
+        }
+
+        public static void InfoLog(string method, string format, params object[] args)
+        {
+            WriteLog("INFO ", method, format, args);
+        }
+
+        public static void ErrorLog(string method, string format, params object[] args)
+        {
+            WriteLog("ERROR", method, format, args);
+        }
+
+        public static void DebugLog(string method, string format, params object[] args)
+        {
+            WriteLog("DEBUG", method, format, args);
+        }
+
+        public static void ExceptionLog(string method, Exception ex, string message = "")
+        {
+            WriteLog("EXCEP", method, "{0} {1}", new object[] { message, ex });
+        }
+
+        /// <summary>
+        /// 想定内の例外(ポートが開けない等)。スタックトレースは残さない
+        /// </summary>
+        public static void ExceptionLogDummy(string method, Exception ex, string message = "")
+        {
+            WriteLog("DEBUG", method, "{0} {1}: {2}", new object[] { message, ex.GetType().Name, ex.Message });
+        }
+
+        /// <summary>
+        /// 呼び出し元のイベントハンドラ名を記録する
+        /// </summary>
+        public static void FuncLog(Form form, bool start)
+        {
+            string caller = new StackFrame(1).GetMethod().Name;
+            WriteLog("FUNC ", form.Name, "{0} {1}", new object[] { caller, start ? "start" : "end" });
+        }
+        #endregion
+
+        public static void SetTitleWithVersion(Form form, string title)
+        {
+            form.Text = string.Format("{0} - Melvivex Ver.{1}", title, Application.ProductVersion);
+        }
+
+        #region メッセージ
+        public static DialogResult ShowMessageBox(Form owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            InfoLog("ShowMessageBox", "\"{0}\"", text.Replace("\r", " ").Replace("\n", ""));
+            return frmMsgBox.Show(owner, text, caption, buttons, icon);
+        }
+
+        public static DialogResult ShowWarning(Form owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            ErrorLog("ShowWarning", "\"{0}\"", text.Replace("\r", " ").Replace("\n", ""));
+            return frmMsgBox.Show(owner, text, caption, buttons, icon);
+        }
+
+        /// <summary>
+        /// 先生を呼ぶ(電池交換など)メッセージ
+        /// </summary>
+        public static DialogResult ShowTeacherCall(Form owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            ErrorLog("ShowTeacherCall", "\"{0}\"", text.Replace("\r", " ").Replace("\n", ""));
+            return frmMsgBox.Show(owner, text, caption, buttons, icon);
+        }
+        #endregion
     }
-
-    /// <summary>
-    /// FTP転送バッチファイル(*.cmd)を作成する
-    /// </summary>
-    /// <param name="cmd_file_name"></param>
-    /// <param name="script_filename"></param>
-    /// <returns></returns>
-    public bool CreateCommandFile(string cmd_file_name, string script_filename)
-    {
-      // The old file is removed first; if writing then fails, no batch file is left behind.
-      if (System.IO.File.Exists(cmd_file_name))
-      {
-        System.IO.File.Delete(cmd_file_name);
-      }
-
-      //cmdファイル内容作成
-      StringBuilder sb = new StringBuilder();
-      sb.AppendLine("@echo off");
-      // The script path is quoted, so a path with spaces stays one argument.
-      sb.AppendLine(string.Format("ftp -s:\"{0}\"", script_filename));
-
-      return this.OutputFile(cmd_file_name, sb.ToString());
-    }
-
-    /// <summary>
-    /// FTP転送スクリプトファイルを作成する
-    /// </summary>
-    /// <param name="type"></param>
-    /// <param name="script_file_name"></param>
-    /// <returns></returns>
-    public bool CreateScriptFile(FileTransferType type, string script_file_name)
-    {
-      // None or any undefined enum value returns false before any existing script file is deleted.
-      if ( type != FileTransferType.Put && type != FileTransferType.Get 
-        && type != FileTransferType.Delete )
-      {
-        return false;
-      }
-
-      if (System.IO.File.Exists(script_file_name))
-      {
-        System.IO.File.Delete(script_file_name);
-      }
-
-      //スクリプトファイル内容作成
-      StringBuilder sb = new StringBuilder();
-      // The system FTP client reads the script line by line: after "open", the next two lines
-      // answer the user and password prompts, so their order must not change.
-      sb.AppendLine(string.Format("open {0}", this.FtpServer));
-      sb.AppendLine(string.Format("{0}", this.FtpUser));
-      sb.AppendLine(string.Format("{0}", this.FtpPassword));
-      // Blank lines are sent to the client as empty commands; they separate the login block from
-      // the folder changes.
-      sb.AppendLine("");
-      sb.AppendLine(string.Format("lcd {0}", this.LocalPath));
-      sb.AppendLine(string.Format("cd {0}", this.RemotePath));
-      sb.AppendLine("");
-
-      string cmd = string.Empty;
-
-      if ( type == FileTransferType.Put )
-      {
-        cmd = "put";
-      }
-      else if( type == FileTransferType.Get )
-      {
-        cmd = "get";
-      }
-      else if( type == FileTransferType.Delete )
-      {
-        cmd = "delete";
-      }
-      else
-      {
-        return false;
-      }
-
-      //開始ファイル
-      if ( type != FileTransferType.Delete && this.FirstFile != string.Empty )
-      {
-        sb.AppendLine(string.Format("{0} {1}", cmd, this.FirstFile));
-      }
-
-      //標準ファイル
-      foreach (string file in Files)
-      {
-        sb.AppendLine(string.Format("{0} {1}", cmd, file));
-      }
-
-      //最終ファイル
-      if (type != FileTransferType.Delete && this.LastFile != string.Empty)
-      {
-        sb.AppendLine(string.Format("{0} {1}", cmd, this.LastFile));
-      }
-
-      sb.AppendLine("");
-      sb.AppendLine("bye");
-
-      return this.OutputFile(script_file_name, sb.ToString());
-    }
-  }
 }

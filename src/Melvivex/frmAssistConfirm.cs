@@ -49,48 +49,48 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, exButton1, "BackgroundImage", "assistmenu_movie_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton1, "NormalBackgroundImage", "assistmenu_movie_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton1, "OverBackgroundImage", "assistmenu_movie_over");
-            exButton1.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, exButton1, "BackgroundImage");
+            exButton1.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton1, "BackgroundImage");
             exButton1.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton1, "NormalBackgroundImage");
             exButton1.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton1, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, exButton2, "BackgroundImage", "assistmenu_set_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton2, "NormalBackgroundImage", "assistmenu_set_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton2, "OverBackgroundImage", "assistmenu_set_over");
-            exButton2.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, exButton2, "BackgroundImage");
+            exButton2.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton2, "BackgroundImage");
             exButton2.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton2, "NormalBackgroundImage");
             exButton2.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton2, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, exButton3, "BackgroundImage", "assistmenu_ret_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton3, "NormalBackgroundImage", "assistmenu_ret_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton3, "OverBackgroundImage", "assistmenu_ret_over");
-            exButton3.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, exButton3, "BackgroundImage");
+            exButton3.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton3, "BackgroundImage");
             exButton3.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton3, "NormalBackgroundImage");
             exButton3.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton3, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, exButton4, "BackgroundImage", "assistmenu_exit_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton4, "NormalBackgroundImage", "assistmenu_exit_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton4, "OverBackgroundImage", "assistmenu_exit_over");
-            exButton4.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, exButton4, "BackgroundImage");
+            exButton4.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton4, "BackgroundImage");
             exButton4.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton4, "NormalBackgroundImage");
             exButton4.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton4, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, exButton5, "BackgroundImage", "assistmenu_reconnect_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton5, "NormalBackgroundImage", "assistmenu_reconnect_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton5, "OverBackgroundImage", "assistmenu_reconnect_over");
-            exButton5.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, exButton5, "BackgroundImage");
+            exButton5.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton5, "BackgroundImage");
             exButton5.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton5, "NormalBackgroundImage");
             exButton5.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton5, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, exButton6, "BackgroundImage", "assistmenu_text_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton6, "NormalBackgroundImage", "assistmenu_text_nor");
             MelvivexResource.SetControlImageSubKey(this, exButton6, "OverBackgroundImage", "assistmenu_text_over");
-            exButton6.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, exButton6, "BackgroundImage");
+            exButton6.BackgroundImage = Resource.Manager.Instance.GetImage(this, exButton6, "BackgroundImage");
             exButton6.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton6, "NormalBackgroundImage");
             exButton6.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, exButton6, "OverBackgroundImage");
 
             // The window size follows the background artwork, so the image must be assigned before
             // ClientSize reads its Size.
-            BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, null);
+            BackgroundImage = Resource.Manager.Instance.GetImage(this, null);
             DoubleBuffered = true;
             ClientSize = BackgroundImage.Size;
         }

@@ -19,19 +19,19 @@ namespace Melvivex
             InitializeComponent();
             MelvivexResource.AddForm(this);
             MelvivexResource.SetControlImageKey(this, null, "confirm_back_new");
-            BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, null);
+            BackgroundImage = Resource.Manager.Instance.GetImage(this, null);
 
             MelvivexResource.SetControlImageSubKey(this, btnButton1, "BackgroundImage", "empty_p_nor");
             MelvivexResource.SetControlImageSubKey(this, btnButton1, "NormalBackgroundImage", "empty_p_nor");
             MelvivexResource.SetControlImageSubKey(this, btnButton1, "OverBackgroundImage", "empty_p_over");
-            btnButton1.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btnButton1, "BackgroundImage");
+            btnButton1.BackgroundImage = Resource.Manager.Instance.GetImage(this, btnButton1, "BackgroundImage");
             btnButton1.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btnButton1, "NormalBackgroundImage");
             btnButton1.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btnButton1, "OverBackgroundImage");
 
             MelvivexResource.SetControlImageSubKey(this, btnButton2, "BackgroundImage", "empty_n_nor");
             MelvivexResource.SetControlImageSubKey(this, btnButton2, "NormalBackgroundImage", "empty_n_nor");
             MelvivexResource.SetControlImageSubKey(this, btnButton2, "OverBackgroundImage", "empty_n_over");
-            btnButton2.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, btnButton2, "BackgroundImage");
+            btnButton2.BackgroundImage = Resource.Manager.Instance.GetImage(this, btnButton2, "BackgroundImage");
             btnButton2.NormalBackgroundImage = Resource.Manager.Instance.GetImage(this, btnButton2, "NormalBackgroundImage");
             btnButton2.OverBackgroundImage = Resource.Manager.Instance.GetImage(this, btnButton2, "OverBackgroundImage");
 

@@ -30,7 +30,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, this.btOK, "NormalBackgroundImage", "login_nor");
             MelvivexResource.SetControlImageSubKey(this, this.btOK, "OverBackgroundImage", "login_over1");
 
-            this.btOK.BackgroundImage         = (Image)Resource.Manager.Instance.GetImage( this, this.btOK, "BackgroundImage");
+            this.btOK.BackgroundImage         = Resource.Manager.Instance.GetImage( this, this.btOK, "BackgroundImage");
             this.btOK.NormalBackgroundImage   = Resource.Manager.Instance.GetImage( this, this.btOK, "NormalBackgroundImage");
             this.btOK.OverBackgroundImage     = Resource.Manager.Instance.GetImage( this, this.btOK, "OverBackgroundImage");
 
@@ -38,11 +38,11 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, this.btCancel, "NormalBackgroundImage", "exit_ror");
             MelvivexResource.SetControlImageSubKey(this, this.btCancel, "OverBackgroundImage", "exit_over1");
 
-            this.btCancel.BackgroundImage         = (Image)Resource.Manager.Instance.GetImage( this, this.btCancel, "BackgroundImage");
+            this.btCancel.BackgroundImage         = Resource.Manager.Instance.GetImage( this, this.btCancel, "BackgroundImage");
             this.btCancel.NormalBackgroundImage   = Resource.Manager.Instance.GetImage( this, this.btCancel, "NormalBackgroundImage");
             this.btCancel.OverBackgroundImage     = Resource.Manager.Instance.GetImage( this, this.btCancel, "OverBackgroundImage");
 
-            this.BackgroundImage = (Image)Resource.Manager.Instance.GetImage( this, null);
+            this.BackgroundImage = Resource.Manager.Instance.GetImage( this, null);
 
             this.Init();
         }
@@ -406,7 +406,7 @@ namespace Melvivex
 
                     url = GetNoticePageUrl();
                     wbNotice.Navigate(url);
-                    for (int time = (int)300 / 60; 0 < time; time--)
+                    for (int time = 300 / 60; 0 < time; time--)
                     {
                         Application.DoEvents();
                         System.Threading.Thread.Sleep(100);
@@ -574,7 +574,7 @@ namespace Melvivex
                 if (this._connectable_internet == true)
                 {
                     this.wbNotice.Navigate(url);
-                    for (int time = (int)300 / 60; 0 < time; time--)
+                    for (int time = 300 / 60; 0 < time; time--)
                     {
                         Application.DoEvents();
                         System.Threading.Thread.Sleep(100);

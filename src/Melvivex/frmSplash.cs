@@ -36,7 +36,7 @@ namespace Melvivex {
 			InitializeComponent();
 			MelvivexResource.AddForm(this);
 			MelvivexResource.SetControlImageKey( this, null, "splash_back" );
-			this.BackgroundImage = (Image)Resource.Manager.Instance.GetImage(this, null);
+			this.BackgroundImage = Resource.Manager.Instance.GetImage(this, null);
 		}
 		/// <summary>
 		/// The form takes the background image's size, and the close timer starts here, so Wait

@@ -33,10 +33,7 @@ namespace Melvivex
 
             MelvivexResource.AddForm(this);
 
-            string key = string.Empty;
-
-            key = "frame_type";
-            MelvivexResource.SetControlImageKey(this, null, key);
+            MelvivexResource.SetControlImageKey(this, null, "frame_type");
 
             // 戻る前画面に戻る
             MelvivexResource.SetControlImageSubKey(this, btnClose, "BackgroundImage", "typing_back_nor");
@@ -205,7 +202,7 @@ namespace Melvivex
             Program.FuncLog(this, true);
             ExListItem item = (ExListItem)sender;
 
-            if ((CommonModels.CourseInfo.UnitInfo)item.Data != null)
+            if (item.Data != null)
             {
                 this._SelectIndex = item.SeqNo;
             }
@@ -290,7 +287,7 @@ namespace Melvivex
             {
                 return;
             }
-            if ((string)tmpLb.Tag == null)
+            if (tmpLb.Tag == null)
             {
                 return;
             }
@@ -392,9 +389,6 @@ namespace Melvivex
 
                 if (this.exItemList[i].Data != null)
                 {
-                    int level = ((CommonModels.CourseInfo.UnitInfo)this.exItemList[i].Data).Level;
-                    int unitNo = ((CommonModels.CourseInfo.UnitInfo)this.exItemList[i].Data).UnitNo;
-
                     exists = true;
                     this.exItemList[i].CurrentUnit = true;
                     this.exItemList[i].Startable = exists;

@@ -158,16 +158,16 @@ namespace Melvivex
         private void Form_MouseWheel(object sender, MouseEventArgs e)
         {
             // カーソルが ExListのエリアにあるか調べる
-            bool flg = false;
+            bool cursorInList = false;
             foreach (ExListItem tmpItem in exItemList)
             {
                 if (tmpItem.ClientRectangle.Contains(tmpItem.PointToClient(System.Windows.Forms.Cursor.Position)))
                 {
-                    flg = true;
+                    cursorInList = true;
                     break;
                 }
             }
-            if (!flg)
+            if (!cursorInList)
             {
                 return;
             }
@@ -232,15 +232,15 @@ namespace Melvivex
                 return;
             }
 
-            int _index = int.Parse(tag);
+            int tab_index = int.Parse(tag);
             // The unit list is rebuilt only when the tab changes. _current_tab starts at -1, so
             // the first call from Load always builds it.
-            if (_index != _current_tab)
+            if (tab_index != _current_tab)
             {
-                RecreateUnitList(_index);
+                RecreateUnitList(tab_index);
             }
 
-            _current_tab = _index;
+            _current_tab = tab_index;
 
             this.UpdateTabDisplay(sender, this._current_tab);
 

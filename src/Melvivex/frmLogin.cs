@@ -553,7 +553,6 @@ namespace Melvivex
                 }
 
                 string url = string.Empty;
-                url = string.Empty;
                 if (this._entry_user != null)
                 {
                     this.lblMailAddress.Text = this._entry_user.MailAddress;
@@ -611,8 +610,7 @@ namespace Melvivex
 
         public string GetEntryUserFilePath()
         {
-            string file_path = Path.Combine(Application.StartupPath, "EntryUser.txt");
-            return file_path;
+            return Path.Combine(Application.StartupPath, "EntryUser.txt");
         }
 
         public bool InquireEntryUser(string file_path, string mac_address)

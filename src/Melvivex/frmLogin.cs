@@ -701,22 +701,22 @@ namespace Melvivex
             string hdrValue = string.Empty;
             foreach (string line in lines)
             {
-                string[] array = new string[2] { string.Empty, string.Empty };
+                string[] key_value = new string[2] { string.Empty, string.Empty };
                 string[] sub_lines = line.Split(',');
                 if (0 < sub_lines.Length)
                 {
-                    array[0] = sub_lines[0];
+                    key_value[0] = sub_lines[0];
                 }
                 if (1 < sub_lines.Length)
                 {
-                    array[1] = sub_lines[1];
+                    key_value[1] = sub_lines[1];
                 }
-                if (array[0] != string.Empty && array[1] != string.Empty)
+                if (key_value[0] != string.Empty && key_value[1] != string.Empty)
                 {
-                    if (array[0] == mac_address)
+                    if (key_value[0] == mac_address)
                     {
-                        hdrKey   = array[0];
-                        hdrValue = array[1];
+                        hdrKey   = key_value[0];
+                        hdrValue = key_value[1];
                     }
                 }
             }

@@ -30,7 +30,7 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, this.btOK, "NormalBackgroundImage", "login_nor");
             MelvivexResource.SetControlImageSubKey(this, this.btOK, "OverBackgroundImage", "login_over1");
 
-            this.btOK.BackgroundImage         = (Image)Resource.Manager.Instance.GetImage( this, this.btOK, "BackgroundImage");
+            this.btOK.BackgroundImage         = Resource.Manager.Instance.GetImage( this, this.btOK, "BackgroundImage");
             this.btOK.NormalBackgroundImage   = Resource.Manager.Instance.GetImage( this, this.btOK, "NormalBackgroundImage");
             this.btOK.OverBackgroundImage     = Resource.Manager.Instance.GetImage( this, this.btOK, "OverBackgroundImage");
 
@@ -38,11 +38,11 @@ namespace Melvivex
             MelvivexResource.SetControlImageSubKey(this, this.btCancel, "NormalBackgroundImage", "exit_ror");
             MelvivexResource.SetControlImageSubKey(this, this.btCancel, "OverBackgroundImage", "exit_over1");
 
-            this.btCancel.BackgroundImage         = (Image)Resource.Manager.Instance.GetImage( this, this.btCancel, "BackgroundImage");
+            this.btCancel.BackgroundImage         = Resource.Manager.Instance.GetImage( this, this.btCancel, "BackgroundImage");
             this.btCancel.NormalBackgroundImage   = Resource.Manager.Instance.GetImage( this, this.btCancel, "NormalBackgroundImage");
             this.btCancel.OverBackgroundImage     = Resource.Manager.Instance.GetImage( this, this.btCancel, "OverBackgroundImage");
 
-            this.BackgroundImage = (Image)Resource.Manager.Instance.GetImage( this, null);
+            this.BackgroundImage = Resource.Manager.Instance.GetImage( this, null);
 
             this.Init();
         }
@@ -406,7 +406,7 @@ namespace Melvivex
 
                     url = GetNoticePageUrl();
                     wbNotice.Navigate(url);
-                    for (int time = (int)300 / 60; 0 < time; time--)
+                    for (int time = 300 / 60; 0 < time; time--)
                     {
                         Application.DoEvents();
                         System.Threading.Thread.Sleep(100);
@@ -553,7 +553,6 @@ namespace Melvivex
                 }
 
                 string url = string.Empty;
-                url = string.Empty;
                 if (this._entry_user != null)
                 {
                     this.lblMailAddress.Text = this._entry_user.MailAddress;
@@ -574,7 +573,7 @@ namespace Melvivex
                 if (this._connectable_internet == true)
                 {
                     this.wbNotice.Navigate(url);
-                    for (int time = (int)300 / 60; 0 < time; time--)
+                    for (int time = 300 / 60; 0 < time; time--)
                     {
                         Application.DoEvents();
                         System.Threading.Thread.Sleep(100);
@@ -611,8 +610,7 @@ namespace Melvivex
 
         public string GetEntryUserFilePath()
         {
-            string file_path = Path.Combine(Application.StartupPath, "EntryUser.txt");
-            return file_path;
+            return Path.Combine(Application.StartupPath, "EntryUser.txt");
         }
 
         public bool InquireEntryUser(string file_path, string mac_address)
@@ -703,22 +701,22 @@ namespace Melvivex
             string hdrValue = string.Empty;
             foreach (string line in lines)
             {
-                string[] array = new string[2] { string.Empty, string.Empty };
+                string[] key_value = new string[2] { string.Empty, string.Empty };
                 string[] sub_lines = line.Split(',');
                 if (0 < sub_lines.Length)
                 {
-                    array[0] = sub_lines[0];
+                    key_value[0] = sub_lines[0];
                 }
                 if (1 < sub_lines.Length)
                 {
-                    array[1] = sub_lines[1];
+                    key_value[1] = sub_lines[1];
                 }
-                if (array[0] != string.Empty && array[1] != string.Empty)
+                if (key_value[0] != string.Empty && key_value[1] != string.Empty)
                 {
-                    if (array[0] == mac_address)
+                    if (key_value[0] == mac_address)
                     {
-                        hdrKey   = array[0];
-                        hdrValue = array[1];
+                        hdrKey   = key_value[0];
+                        hdrValue = key_value[1];
                     }
                 }
             }

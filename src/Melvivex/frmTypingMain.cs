@@ -33,10 +33,7 @@ namespace Melvivex
 
             MelvivexResource.AddForm(this);
 
-            string key = string.Empty;
-
-            key = "frame_type";
-            MelvivexResource.SetControlImageKey(this, null, key);
+            MelvivexResource.SetControlImageKey(this, null, "frame_type");
 
             // 戻る前画面に戻る
             MelvivexResource.SetControlImageSubKey(this, btnClose, "BackgroundImage", "typing_back_nor");
@@ -161,16 +158,16 @@ namespace Melvivex
         private void Form_MouseWheel(object sender, MouseEventArgs e)
         {
             // カーソルが ExListのエリアにあるか調べる
-            bool flg = false;
+            bool cursorInList = false;
             foreach (ExListItem tmpItem in exItemList)
             {
                 if (tmpItem.ClientRectangle.Contains(tmpItem.PointToClient(System.Windows.Forms.Cursor.Position)))
                 {
-                    flg = true;
+                    cursorInList = true;
                     break;
                 }
             }
-            if (!flg)
+            if (!cursorInList)
             {
                 return;
             }
@@ -205,7 +202,7 @@ namespace Melvivex
             Program.FuncLog(this, true);
             ExListItem item = (ExListItem)sender;
 
-            if ((CommonModels.CourseInfo.UnitInfo)item.Data != null)
+            if (item.Data != null)
             {
                 this._SelectIndex = item.SeqNo;
             }
@@ -235,15 +232,15 @@ namespace Melvivex
                 return;
             }
 
-            int _index = int.Parse(tag);
+            int tab_index = int.Parse(tag);
             // The unit list is rebuilt only when the tab changes. _current_tab starts at -1, so
             // the first call from Load always builds it.
-            if (_index != _current_tab)
+            if (tab_index != _current_tab)
             {
-                RecreateUnitList(_index);
+                RecreateUnitList(tab_index);
             }
 
-            _current_tab = _index;
+            _current_tab = tab_index;
 
             this.UpdateTabDisplay(sender, this._current_tab);
 
@@ -290,7 +287,7 @@ namespace Melvivex
             {
                 return;
             }
-            if ((string)tmpLb.Tag == null)
+            if (tmpLb.Tag == null)
             {
                 return;
             }
@@ -392,9 +389,6 @@ namespace Melvivex
 
                 if (this.exItemList[i].Data != null)
                 {
-                    int level = ((CommonModels.CourseInfo.UnitInfo)this.exItemList[i].Data).Level;
-                    int unitNo = ((CommonModels.CourseInfo.UnitInfo)this.exItemList[i].Data).UnitNo;
-
                     exists = true;
                     this.exItemList[i].CurrentUnit = true;
                     this.exItemList[i].Startable = exists;

@@ -112,7 +112,7 @@ namespace Melvivex
 											ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 
 			int height = bitmap.Height;
-			int stride = (int)bp.Stride;
+			int stride = bp.Stride;
 			// At 32bpp each pixel is 4 bytes, so stride/4 counts pixels per row; amari holds any
 			// bytes left over.
 			int width4 = stride / 4;
@@ -129,7 +129,7 @@ namespace Melvivex
 				for (int l = 0; l < width4; l++)
 				{
 					// Pixels sit in memory as B, G, R, A, so ptr[3] is alpha.
-					c = Color.FromArgb((int)ptr[3], (int)ptr[2], (int)ptr[1], (int)ptr[0]);
+					c = Color.FromArgb(ptr[3], ptr[2], ptr[1], ptr[0]);
 					// A pixel counts as transparent if it equals the key colour or has zero alpha.
 					if (c != colorTransparent && c.A != 0)
 					{
@@ -138,7 +138,7 @@ namespace Melvivex
 						for (r = x; r < width4; r++)
 						{
 							//透過領域を見つけた
-							c = Color.FromArgb((int)ptr[3], (int)ptr[2], (int)ptr[1], (int)ptr[0]);
+							c = Color.FromArgb(ptr[3], ptr[2], ptr[1], ptr[0]);
 							// The pointer moves past pixel r before the break, matching l = r
 							// followed by the loop's increment.
 							ptr = ptr + 4;

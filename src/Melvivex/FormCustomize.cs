@@ -38,7 +38,7 @@ namespace Melvivex
 			frm.TopLevel = false;
 
 			//親フォーム内に、Formを子フォームとして表示
-			owner_control.Controls.Add((Control)frm);
+			owner_control.Controls.Add(frm);
 
 			//子フォームを表示しておく
 			frm.Show();

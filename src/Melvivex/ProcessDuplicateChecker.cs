@@ -39,10 +39,9 @@ namespace Melvivex
 				return false;
 
 			//ミューテックスを取得
-			string mutex_name = MutexName;
 			// A named mutex is shared across processes, so a second copy opens the same object; it
 			// is created unowned, so ownership comes only from WaitOne.
-			Mutex mutex = new Mutex(false, mutex_name);
+			Mutex mutex = new Mutex(false, MutexName);
 			// Kept even when not owned, so Release still closes the handle.
 			_mutex = mutex;
 

@@ -109,20 +109,20 @@ namespace Melvivex {
         private static string _BaseFile;
         private static string _WorkFile;
         private static string MakeFullPathDefault(string fileName) {
-            string structName = "";
-            structName = fileName;
+            string fullPath = "";
+            fullPath = fileName;
             // The extension is forced to sb2; "lesson1.txt" becomes "lesson1.sb2" under
             // PathDefault.
-            structName = System.IO.Path.ChangeExtension(structName, "sb2");
-            structName = System.IO.Path.Combine(_PathDefault, structName);
-            return structName;
+            fullPath = System.IO.Path.ChangeExtension(fullPath, "sb2");
+            fullPath = System.IO.Path.Combine(_PathDefault, fullPath);
+            return fullPath;
         }
         private static string MakeFullPathWork(string fileName) {
-            string structName = "";
-            structName = fileName;
-            structName = System.IO.Path.ChangeExtension(structName, "sb2");
-            structName = System.IO.Path.Combine(_PathWork, structName);
-            return structName;
+            string fullPath = "";
+            fullPath = fileName;
+            fullPath = System.IO.Path.ChangeExtension(fullPath, "sb2");
+            fullPath = System.IO.Path.Combine(_PathWork, fullPath);
+            return fullPath;
         }
         /// <summary>
         /// Setting the base name resets the work name to the same name and rebuilds both full
@@ -149,9 +149,9 @@ namespace Melvivex {
                 if (fiBase.Length != fiWork.Length || fiBase.LastWriteTime != fiWork.LastWriteTime) {
                     // Example: a work file last written at 14:05 on 3 March 2024 shows as
                     // "2024年03月03日14:05" in the resume dialog.
-                    string count = fiWork.LastWriteTime.ToString("yyyy年MM月dd日HH:mm");
+                    string lastWriteTimeText = fiWork.LastWriteTime.ToString("yyyy年MM月dd日HH:mm");
                     using (frmSelProject frm = new frmSelProject()) {
-                        frm.ProjectInfo = count;
+                        frm.ProjectInfo = lastWriteTimeText;
                         frm.StartPosition = FormStartPosition.CenterParent;
                         DialogResult rc = frm.ShowDialog();
                         // Yes keeps the edited work copy as it is.

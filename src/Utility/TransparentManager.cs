@@ -172,7 +172,7 @@ namespace Utility
 			// A negative nCode means the message is left untouched.
 			if (!(nCode < 0)) {
 				CWPSTRUCT msg = (CWPSTRUCT)(Marshal.PtrToStructure(lParam, typeof(CWPSTRUCT)));
-				if (msg.message == 6) {
+				if (msg.message == HookMethods.WM_ACTIVATE) {
 					//WM_ACTIVATE
 					if ((int) msg.wParam == 0) {
 						TransparentFormShow(false);

@@ -65,9 +65,9 @@ namespace Utility
 		protected void  pnlWindowCover_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			//透過フォームコントロールの座標
-			int x=(int) (pnlWindowCover.Left + e.X);
+			int x=pnlWindowCover.Left + e.X;
 			// For example, the panel's Top of 27 plus e.Y 5, minus 22, gives y = 10.
-			int y=(int) (pnlWindowCover.Top + e.Y - 20 - 2);
+			int y=pnlWindowCover.Top + e.Y - 20 - 2;
 
 			//透過フォームをクリックして、透明カバーの下にあるものをさがす。
 			uint lParam=0;

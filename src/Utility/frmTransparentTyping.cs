@@ -36,23 +36,23 @@ namespace Utility
 
 		private void Control_MouseDown(object sender, MouseEventArgs e)
 		{
-			int num = base.Left + e.X;
-			int num2 = base.Top + e.Y;
+			int x = base.Left + e.X;
+			int y = base.Top + e.Y;
 			if (Melvivex.InputState.Check() && Melvivex.InputState.CheckMouseButtonState(Melvivex.InputState.MouseButtonState.Left) && Melvivex.InputState.CheckModifierKeysState(Melvivex.InputState.ModifierKeyState.Shift) && Manager != null)
 			{
 				Manager.Enabled = false;
 				return;
 			}
-			if (num <= 600)
+			if (x <= 600)
 			{
 				Melvivex.Program.ShowMessageBox(this, "画面右下のミニクムから操作してね。", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				return;
 			}
-			uint num3 = 0u;
-			num3 = (uint)((num2 << 16) | num);
+			uint lParam = 0u;
+			lParam = (uint)((y << 16) | x);
 			IntPtr mainWindowHandle = ScratchProc.MainWindowHandle;
-			SendMessage(mainWindowHandle, 513u, 1u, num3);
-			SendMessage(mainWindowHandle, 514u, 0u, num3);
+			SendMessage(mainWindowHandle, WM_LBUTTONDOWN, MK_LBUTTON, lParam);
+			SendMessage(mainWindowHandle, WM_LBUTTONUP, 0u, lParam);
 		}
 
 		protected override void Dispose(bool disposing)

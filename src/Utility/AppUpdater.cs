@@ -158,87 +158,85 @@ namespace Utility
 
 		protected void UpdateAndRestart(string target_exe_name, string base_folder, string target_folder)
 		{
-			string text = Path.Combine(target_folder, target_exe_name);
+			string targetExePath = Path.Combine(target_folder, target_exe_name);
 			DirectoryInfo directoryInfo = new DirectoryInfo(base_folder);
 			FileInfo[] files = directoryInfo.GetFiles("*", SearchOption.AllDirectories);
 			foreach (FileInfo fileInfo in files)
 			{
 				// Files of subfolders keep their relative path, as DirectoryCopy copies them there.
-				string path2 = Path.Combine(target_folder, fileInfo.FullName.Substring(directoryInfo.FullName.Length).TrimStart(Path.DirectorySeparatorChar));
-				if (File.Exists(path2))
+				string targetFilePath = Path.Combine(target_folder, fileInfo.FullName.Substring(directoryInfo.FullName.Length).TrimStart(Path.DirectorySeparatorChar));
+				if (File.Exists(targetFilePath))
 				{
-					File.Delete(path2);
+					File.Delete(targetFilePath);
 				}
 			}
 			FileUtil.DirectoryCopy(base_folder, target_folder, true);
-			if (File.Exists(text))
+			if (File.Exists(targetExePath))
 			{
 				FileUtil.DeleteDirectory(base_folder, false);
 				Updater.UpdateManager updateManager = new Updater.UpdateManager();
 				string version = updateManager.GetVersion(Path.Combine(Application.StartupPath, TargetExe));
-				string message = string.Empty;
-				message = "PCソフト を Ver." + version + " に\r\nバージョンアップしました";
+				string message = "PCソフト を Ver." + version + " に\r\nバージョンアップしました";
 				Program.ShowMessageBox(null, message, "情報", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-				ProgramUtility.StartProgram(text);
+				ProgramUtility.StartProgram(targetExePath);
 			}
 		}
 
 		public bool UpdateProgramProc()
 		{
 			string currentExeName = ProgramUtility.GetCurrentExeName();
-			string path = Path.Combine(Application.StartupPath, UpdateExe);
+			string updateExePath = Path.Combine(Application.StartupPath, UpdateExe);
 			if (currentExeName == _update_exe)
 			{
-				File.Delete(Path.Combine(Application.StartupPath, Application.ProductName + ".exe"));
-				string startupPath = Application.StartupPath;
-				UpdateAndRestart(TargetExe, LocalPath, startupPath);
+				File.Delete(Path.Combine(Application.StartupPath, Application.ProductName + EXT_EXE));
+				UpdateAndRestart(TargetExe, LocalPath, Application.StartupPath);
 				return true;
 			}
 			Updater.UpdateManager updateManager = new Updater.UpdateManager();
-			string text = updateManager.Check(_check_url);
-			CSVReader cSVReader = new CSVReader();
-			cSVReader.SetElements(text);
+			string versionCsv = updateManager.Check(_check_url);
+			CSVReader csvReader = new CSVReader();
+			csvReader.SetElements(versionCsv);
 			VerInfoItem.Clear();
-			string text2 = string.Empty;
-			if (0 < cSVReader.Elements.Count && 1 < cSVReader.Elements[0].Count)
+			string key = string.Empty;
+			if (0 < csvReader.Elements.Count && 1 < csvReader.Elements[0].Count)
 			{
-				text2 = cSVReader.Elements[0][0];
-				if (!VerInfoItem.ContainsKey(text2))
+				key = csvReader.Elements[0][0];
+				if (!VerInfoItem.ContainsKey(key))
 				{
-					VerInfoItem.Add(text2, new VerInfo(text2));
-					VerInfoItem[text2].Version = cSVReader.Elements[0][1];
-					if (2 < cSVReader.Elements[0].Count)
+					VerInfoItem.Add(key, new VerInfo(key));
+					VerInfoItem[key].Version = csvReader.Elements[0][1];
+					if (2 < csvReader.Elements[0].Count)
 					{
-						VerInfoItem[text2].DownloadPath = cSVReader.Elements[0][2];
+						VerInfoItem[key].DownloadPath = csvReader.Elements[0][2];
 					}
 				}
 			}
-			if (1 < cSVReader.Elements.Count && 1 < cSVReader.Elements[1].Count)
+			if (1 < csvReader.Elements.Count && 1 < csvReader.Elements[1].Count)
 			{
-				text2 = cSVReader.Elements[1][0];
-				if (!VerInfoItem.ContainsKey(text2))
+				key = csvReader.Elements[1][0];
+				if (!VerInfoItem.ContainsKey(key))
 				{
-					VerInfoItem.Add(text2, new VerInfo(text2));
-					VerInfoItem[text2].Version = cSVReader.Elements[1][1];
-					if (2 < cSVReader.Elements[1].Count)
+					VerInfoItem.Add(key, new VerInfo(key));
+					VerInfoItem[key].Version = csvReader.Elements[1][1];
+					if (2 < csvReader.Elements[1].Count)
 					{
-						VerInfoItem[text2].DownloadPath = cSVReader.Elements[1][2];
+						VerInfoItem[key].DownloadPath = csvReader.Elements[1][2];
 					}
 				}
 			}
-			string text3 = string.Empty;
-			if (0 < cSVReader.Elements.Count)
+			string serverVersion = string.Empty;
+			if (0 < csvReader.Elements.Count)
 			{
-				if (1 < cSVReader.Elements[0].Count)
+				if (1 < csvReader.Elements[0].Count)
 				{
-					text3 = cSVReader.Elements[0][1];
+					serverVersion = csvReader.Elements[0][1];
 				}
-				if (2 < cSVReader.Elements[0].Count)
+				if (2 < csvReader.Elements[0].Count)
 				{
-					_download_url += cSVReader.Elements[0][2];
+					_download_url += csvReader.Elements[0][2];
 				}
 			}
-			if (text3 == string.Empty)
+			if (serverVersion == string.Empty)
 			{
 				string clientServerInfoHost = MelvivexClientManager.Instance.GetClientServerInfoHost("QS");
 				Program.ErrorLog("UpdateProgramProc", "Can not get server version information({0}).", new object[] { clientServerInfoHost });
@@ -251,7 +249,7 @@ namespace Utility
 			Updater.ModuleInfo tmp = new Updater.ModuleInfo(TempFileName);
 			tmp.Path = TempPath;
 			string version = updateManager.GetVersion(Path.Combine(Application.StartupPath, TargetExe));
-			if (!updateManager.CheckVersion(version, text3))
+			if (!updateManager.CheckVersion(version, serverVersion))
 			{
 				return false;
 			}
@@ -279,13 +277,13 @@ namespace Utility
 			local.Path = Application.StartupPath;
 			local.Name = tmp.Name;
 			updateManager.Update(local, tmp);
-			if (Path.GetExtension(local.FullPath).ToLower() == ".zip")
+			if (Path.GetExtension(local.FullPath).ToLower() == EXT_ZIP)
 			{
 				ZipFileWrapper.Extract(LocalPath, local.FullPath);
 				FileUtil.Delete(local.FullPath);
 			}
-			FileUtil.Copy(Path.Combine(Application.StartupPath, Application.ProductName + ".exe"), path);
-			ProgramUtility.StartProgram(path);
+			FileUtil.Copy(Path.Combine(Application.StartupPath, Application.ProductName + EXT_EXE), updateExePath);
+			ProgramUtility.StartProgram(updateExePath);
 			return true;
 		}
 	}

@@ -65,18 +65,17 @@ namespace Utility
 		public bool SetElements(string data)
 		{
 			Elements = null;
-			string[] array = data.Split(new char[2]
+			string[] lines = data.Split(new char[2]
 			{
 				'\r',
 				'\n'
 			});
 			Elements = new List<List<string>>();
-			string[] array2 = array;
-			foreach (string text in array2)
+			foreach (string line in lines)
 			{
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(line))
 				{
-					List<string> item = new List<string>(text.Split(','));
+					List<string> item = new List<string>(line.Split(','));
 					Elements.Add(item);
 				}
 			}

@@ -24,32 +24,32 @@ namespace Utility
 				zipFile.UseZip64WhenSaving = Zip64Option.AsNecessary;
 				zipFile.Password = password;
 				zipFile.Encryption = EncryptionAlgorithm.WinZipAes256;
-				List<string> list = new List<string>();
-				foreach (string item3 in target_list)
+				List<string> filePaths = new List<string>();
+				foreach (string target in target_list)
 				{
-					string extension = Path.GetExtension(item3);
+					string extension = Path.GetExtension(target);
 					if (extension.Length < 0)
 					{
 						continue;
 					}
 					if (extension.Length == 0)
 					{
-						string text = item3.Replace(root_path + Path.DirectorySeparatorChar, "");
-						zipFile.AddDirectoryByName(text);
-						zipFile.AddDirectory(item3, text);
+						string directoryName = target.Replace(root_path + Path.DirectorySeparatorChar, "");
+						zipFile.AddDirectoryByName(directoryName);
+						zipFile.AddDirectory(target, directoryName);
 					}
 					else
 					{
-						string item = Path.Combine(root_path, item3);
-						if (File.Exists(item))
+						string filePath = Path.Combine(root_path, target);
+						if (File.Exists(filePath))
 						{
-							list.Add(item);
+							filePaths.Add(filePath);
 						}
 					}
 				}
-				if (0 < list.Count)
+				if (0 < filePaths.Count)
 				{
-					zipFile.AddFiles(list, string.Empty);
+					zipFile.AddFiles(filePaths, string.Empty);
 				}
 				zipFile.Save(archive_file_path);
 			}
@@ -81,16 +81,16 @@ namespace Utility
 						zipFile.Password = password;
 					}
 					zipFile.ExtractExistingFile = ExtractExistingFileAction.OverwriteSilently;
-					foreach (ZipEntry item in zipFile)
+					foreach (ZipEntry entry in zipFile)
 					{
 						try
 						{
-							string path = Path.Combine(root_path, item.FileName);
+							string path = Path.Combine(root_path, entry.FileName);
 							if (File.Exists(path))
 							{
 								File.Delete(path);
 							}
-							item.Extract(root_path);
+							entry.Extract(root_path);
 						}
 						catch (Exception ex)
 						{
@@ -118,22 +118,22 @@ namespace Utility
 					zipFile.Password = password;
 				}
 				zipFile.ExtractExistingFile = ExtractExistingFileAction.OverwriteSilently;
-				foreach (ZipEntry item in zipFile)
+				foreach (ZipEntry entry in zipFile)
 				{
 					try
 					{
-						string text = item.FileName.Replace('/', '\\');
-						string text2 = Path.Combine(root_path, target_file);
-						string text3 = Path.Combine(root_path, text);
-						if (!(text3 == text2))
+						string entryName = entry.FileName.Replace('/', '\\');
+						string targetPath = Path.Combine(root_path, target_file);
+						string entryPath = Path.Combine(root_path, entryName);
+						if (!(entryPath == targetPath))
 						{
 							continue;
 						}
-						if (File.Exists(text3))
+						if (File.Exists(entryPath))
 						{
-							File.Delete(text3);
+							File.Delete(entryPath);
 						}
-						item.Extract(root_path);
+						entry.Extract(root_path);
 						return true;
 					}
 					catch (Exception ex)

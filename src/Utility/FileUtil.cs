@@ -10,9 +10,9 @@ namespace Utility
 		{
 			DirectoryInfo directoryInfo = new DirectoryInfo(directory_path);
 			DirectoryInfo[] directories = directoryInfo.GetDirectories();
-			foreach (DirectoryInfo directoryInfo2 in directories)
+			foreach (DirectoryInfo subDirectory in directories)
 			{
-				DeleteDirectory(directoryInfo2.FullName, true);
+				DeleteDirectory(subDirectory.FullName, true);
 			}
 			FileInfo[] files = directoryInfo.GetFiles();
 			foreach (FileInfo fileInfo in files)
@@ -67,11 +67,10 @@ namespace Utility
 			}
 			if (copySubDirs)
 			{
-				DirectoryInfo[] array = directories;
-				foreach (DirectoryInfo directoryInfo2 in array)
+				foreach (DirectoryInfo subDirectory in directories)
 				{
-					string destDirName2 = Path.Combine(destDirName, directoryInfo2.Name);
-					DirectoryCopy(directoryInfo2.FullName, destDirName2, copySubDirs);
+					string destSubDirName = Path.Combine(destDirName, subDirectory.Name);
+					DirectoryCopy(subDirectory.FullName, destSubDirName, copySubDirs);
 				}
 			}
 		}

@@ -198,9 +198,8 @@ namespace Utility
 				PingReplyStatus = IPStatus.Unknown;
 				PingOptions options = new PingOptions(PingTTL, PingDontFlagment);
 				byte[] bytes = Encoding.ASCII.GetBytes(PingSendData);
-				int millisecondsTimeout = ReplyTimeoutMs;
 				_ping_token = new object();
-				mainPing.SendAsync(host, millisecondsTimeout, bytes, options, _ping_token);
+				mainPing.SendAsync(host, ReplyTimeoutMs, bytes, options, _ping_token);
 				return true;
 			}
 			catch (Exception ex)

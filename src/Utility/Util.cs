@@ -284,7 +284,7 @@ namespace Utility {
         /// The index of each letter is its value: "A" gives 1 and "Z" gives 26. Index 0 is never
         /// returned for a one-character input, because the length check rules out the empty string.
         /// </summary>
-        private static string[] _s = new string[] {
+        private static string[] _letters = new string[] {
             string.Empty,
             "A",
             "B",
@@ -321,8 +321,8 @@ namespace Utility {
                 return -1;
             }
             int index = -1;
-            for( int n = 0; n < _s.Length; n++ ) {
-                if( _s[n] == s ) {
+            for( int n = 0; n < _letters.Length; n++ ) {
+                if( _letters[n] == s ) {
                     index = n;
                     break;
                 }

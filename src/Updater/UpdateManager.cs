@@ -49,8 +49,7 @@ namespace Updater
 				using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
 				using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
 				{
-					string value = streamReader.ReadToEnd();
-					stringBuilder.Append(value);
+					stringBuilder.Append(streamReader.ReadToEnd());
 				}
 			}
 			catch (Exception ex)
@@ -88,7 +87,6 @@ namespace Updater
 		public bool Download(ModuleInfo server, ModuleInfo tmp)
 		{
 			string fullPath = tmp.FullPath;
-			string path = server.Path;
 			FileInfo fileInfo = new FileInfo(fullPath);
 			if (!Directory.Exists(fileInfo.Directory.FullName))
 			{
@@ -98,7 +96,7 @@ namespace Updater
 			{
 				File.Delete(fullPath);
 			}
-			Uri address = new Uri(path);
+			Uri address = new Uri(server.Path);
 			if (downloadClient == null)
 			{
 				downloadClient = new System.Net.WebClient();
@@ -129,15 +127,15 @@ namespace Updater
 
 		public bool Update(ModuleInfo local, ModuleInfo tmp)
 		{
-			string fullPath = tmp.FullPath;
-			string fullPath2 = local.FullPath;
-			if (File.Exists(fullPath))
+			string tmpPath = tmp.FullPath;
+			string localPath = local.FullPath;
+			if (File.Exists(tmpPath))
 			{
-				if (File.Exists(fullPath2))
+				if (File.Exists(localPath))
 				{
-					File.Delete(fullPath2);
+					File.Delete(localPath);
 				}
-				File.Move(fullPath, fullPath2);
+				File.Move(tmpPath, localPath);
 			}
 			return true;
 		}
